@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty subclass. All of its behaviour comes from SimpleMover.
+/// </summary>
+public class Fish : SimpleMover
+{
+}

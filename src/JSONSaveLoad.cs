@@ -1,0 +1,15 @@
+using ClickerFishing.Systems.SaveLoad;
+using UnityEngine;
+
+public class JSONSaveLoad : MonoBehaviour
+{
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+/// <summary>
+/// Start and Update are empty, so attaching this component has no effect.
+/// </summary>
+public class LakeChangeTransition : MonoBehaviour {
+
+	void Start () 
+	{
+	}
+	void Update () 
+	{
+	}
+}

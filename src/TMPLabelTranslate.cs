@@ -1,0 +1,26 @@
+using ClickerFishing;
+using TMPro;
+using UnityEngine;
+
+public class TMPLabelTranslate : MonoBehaviour, OnLanguageChange
+{
+	public string key;
+	public TextMeshProUGUI label;
+
+
+	public void OnEnable()
+	{
+		OnLanguageChange();
+	}
+
+	public void OnLanguageChange()
+	{
+		// Falls back to the text component on this object when none is assigned.
+		if (label == null)
+		{
+			label = GetComponent<TextMeshProUGUI>();
+		}
+
+		label.text = Language.Get(key);
+	}
+}
