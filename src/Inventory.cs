@@ -47,9 +47,9 @@ public class Inventory : MonoBehaviour
 	/// </summary>
 	public void Open()
 	{
-		// Opens if the live tutorial state has reached IntroDialog, or CurrentGameData records it
+		// Opens if the live tutorial state has reached RemoveTile, or CurrentGameData records it
 		// Finished; otherwise the call does nothing.
-		if (Globals.Instance.GameManager.TutorialManager.currentStateType >= TutorialManager.TutorialStateType.IntroDialog ||
+		if (Globals.Instance.GameManager.TutorialManager.currentStateType >= TutorialManager.TutorialStateType.RemoveTile ||
 		    Global.Instance.CurrentGameData.tutorialState == TutorialManager.TutorialStateType.Finished)
 		    	gameObject.SetActive(true);
 	}

@@ -198,10 +198,10 @@ namespace ClickerFishing
                 return _nextEventType;
             }
             // Random.Range with ints excludes the upper bound, so r is 1 or 2. That gives BigFish
-            // half the time, but only after the tutorial has passed WatchedLowerLine.
+            // half the time, but only after the tutorial has passed RainbowEvent.
             float r = UnityEngine.Random.Range(1, 3);
 
-            if(r == 1 && (int)Global.Instance.CurrentGameData.tutorialState > (int)Tutorial.TutorialManager.TutorialState.WatchedLowerLine)
+            if(r == 1 && (int)Global.Instance.CurrentGameData.tutorialState > (int)Tutorial.TutorialManager.TutorialStateType.RainbowEvent)
             {
                 return TappingEventType.BigFish;
             }

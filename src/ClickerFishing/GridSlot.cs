@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using ClickerFishing.Data;
 using ClickerFishing.Systems;
 using UnityEngine;
 using UnityEngine.EventSystems;

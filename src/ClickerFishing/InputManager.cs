@@ -193,8 +193,8 @@ namespace ClickerFishing
                         if (UIManager.Instance.TapBlockedByUI() == false)
                         {
                             slotHit = hit.transform.GetComponent<GridSlot>();
-                            // A land or rock slot clears the selection instead of selecting.
-                            if (slotHit.type != GridManager.SlotType.Land && slotHit.type != GridManager.SlotType.Rock)
+                            // A rock slot clears the selection instead of selecting.
+                            if (slotHit.type != GridManager.SlotType.Rock)
                             {
                                 slotHit.GridSlotPressed();
                                 
@@ -435,7 +435,7 @@ namespace ClickerFishing
                             if (UIManager.Instance.TapBlockedByUI(0) == false)
                             {
                                 slotHit = hit.transform.GetComponent<GridSlot>();
-                                if (slotHit.type != GridManager.SlotType.Land && slotHit.type != GridManager.SlotType.Rock)
+                                if (slotHit.type != GridManager.SlotType.Rock)
                                 {
                                     slotHit.GridSlotPressed();
 

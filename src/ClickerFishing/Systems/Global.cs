@@ -1,7 +1,6 @@
 using UnityEngine;
 using ClickerFishing.Data;
 using UnityEngine.SceneManagement;
-using SaveData;
 using ClickerFishing.Systems.States;
 using ClickerFishing.Systems.SaveLoad;
 

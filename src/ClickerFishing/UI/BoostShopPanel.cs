@@ -189,7 +189,7 @@ namespace ClickerFishing.UI
 
         private void AdAvailable(FyberPlugin.AdFormat format)
         {
-            if (format == FyberPlugin.AdFormat.VIDEO)
+            if (format == FyberPlugin.AdFormat.REWARDED_VIDEO)
             {
                 _requestingAd = false;
                 ShowLoadingIcon(false);

@@ -1,5 +1,4 @@
 using ClickerFishing.Audio;
-using ClickerFishing.Lake.LakeTools;
 using ClickerFishing.Systems;
 using TMPro;
 using UnityEngine;

@@ -22,7 +22,7 @@ namespace ClickerFishing.UI
 			gameObject.SetActive(true);
 			
 			// Input stays locked one second longer than the effect is shown.
-			Globals.Instance.Player.InputManager.InputLockTimer(duration+1f);
+			Globals.Instance.Player.InputManager.StartCoroutine(Globals.Instance.Player.InputManager.InputLockTimer(duration+1f));
 			
 			Globals.Instance.AudioManager.PlayAudio(_audioSource, false);
 			

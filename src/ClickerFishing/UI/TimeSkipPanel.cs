@@ -138,7 +138,7 @@ namespace ClickerFishing.UI
         public void PlayEffect(float duration)
         {
             timeSkipEffect.PlayEffect(duration);
-            Globals.Instance.Player.InputManager.InputLockTimer(duration);
+            Globals.Instance.Player.InputManager.StartCoroutine(Globals.Instance.Player.InputManager.InputLockTimer(duration));
         }
 
         public void BoostPurchasePressed(Shop.Shop.BoostType type)

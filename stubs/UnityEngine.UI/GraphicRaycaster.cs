@@ -1,0 +1,26 @@
+// Stand-in for Unity UI's GraphicRaycaster (not the engine): answers the pointer's target of this frame when it lies under this raycaster's object.
+using System.Collections.Generic;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public class GraphicRaycaster : MonoBehaviour
+    {
+        public void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
+        {
+            GameObject target = EventSystem.Pointer.Target;
+            if (target == null || !target.activeInHierarchy || !isActiveAndEnabled)
+            {
+                return;
+            }
+            for (Transform t = target.transform; t != null; t = t.parent)
+            {
+                if (t == transform)
+                {
+                    resultAppendList.Add(new RaycastResult { gameObject = target });
+                    return;
+                }
+            }
+        }
+    }
+}
