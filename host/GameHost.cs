@@ -306,14 +306,16 @@ namespace ClickerFishing.Host
         private void Click(string name, StringBuilder output)
         {
             string error;
-            GameObject target = FindOne(name, go => go.GetComponent<Button>() != null, "button", out error);
+            // A button, or another object the pointer can click (a text with links, OpenHyperlink).
+            GameObject target = FindOne(name, go => go.GetComponent<Button>() != null, "button", out error)
+                ?? FindOne(name, go => go.GetComponent<IPointerClickHandler>() != null, "button", out _);
             if (target == null)
             {
                 output.AppendLine("error: " + error);
                 return;
             }
             Button button = target.GetComponent<Button>();
-            bool pressable = button.enabled && button.interactable;
+            bool pressable = button == null || (button.enabled && button.interactable);
             WaitForPointer();
             EventSystem.Pointer.Click(target);
             WaitForPointer();
@@ -493,6 +495,11 @@ namespace ClickerFishing.Host
             {
                 sb.AppendLine("HUD: " + hud);
             }
+            string angler = AnglerLine(cam);
+            if (angler != null)
+            {
+                sb.AppendLine(angler);
+            }
             if (cam != null && cam.currentView == CameraMovement.View.Contraptions)
             {
                 sb.Append(GridMap());
@@ -530,7 +537,9 @@ namespace ClickerFishing.Host
                     GameObject go = t.gameObject;
                     if (go.activeInHierarchy && go.GetComponent<IBeginDragHandler>() != null && Owner(go, panelSet) == panel)
                     {
-                        items.Add(go.name);
+                        // A locked inventory item is drawn clear: on screen it is not there.
+                        Image image = go.GetComponent<Image>();
+                        items.Add(go.name + (image != null && image.color.a == 0f ? " (hidden)" : string.Empty));
                     }
                 }
                 if (texts.Count > 0)
@@ -564,6 +573,22 @@ namespace ClickerFishing.Host
             if (loose.Count > 0)
             {
                 sb.AppendLine("buttons: " + string.Join(", ", loose));
+            }
+
+            // Meters and result texts outside every panel (the big fish's catching meter and catch).
+            foreach (Slider slider in Engine.AllObjects.Where(go => go.activeInHierarchy && Owner(go, panelSet) == null)
+                .Select(go => go.GetComponent<Slider>()).Where(s => s != null))
+            {
+                sb.AppendLine("meter " + slider.gameObject.name + " " + slider.value.ToString("0.#", CultureInfo.InvariantCulture) +
+                    " of " + slider.minValue.ToString("0.#", CultureInfo.InvariantCulture) + ".." + slider.maxValue.ToString("0.#", CultureInfo.InvariantCulture));
+            }
+            foreach (GameObject go in Engine.AllObjects.Where(go => go.activeInHierarchy && go.name.StartsWith("Big", StringComparison.Ordinal) && Owner(go, panelSet) == null))
+            {
+                TMP_Text text = go.GetComponent<TMP_Text>();
+                if (text != null && text.enabled && !string.IsNullOrWhiteSpace(text.text))
+                {
+                    sb.AppendLine("text " + go.name + " \"" + OneLine(text.text) + "\"");
+                }
             }
             return sb.ToString().TrimEnd('\n', '\r');
         }
@@ -642,6 +667,49 @@ namespace ClickerFishing.Host
                 sb.AppendLine("tools: " + string.Join(", ", tools));
             }
             return sb.ToString();
+        }
+
+        /// <summary>
+        /// The angler and what plays around him: his state (Z particles while asleep), the last
+        /// animation of him and of the bobber, the floating "+N" texts shown, music and ambiance.
+        /// </summary>
+        private static string AnglerLine(CameraMovement cam)
+        {
+            Player player = Object.FindObjectOfType<Player>();
+            PlayerStateManager states = player == null ? null : player.GetComponentInChildren<PlayerStateManager>();
+            if (states == null)
+            {
+                return null;
+            }
+            var parts = new List<string>();
+            bool z = player._zParticles != null && player._zParticles.gameObject.activeInHierarchy;
+            Animator animator = player.GetComponent<Animator>();
+            parts.Add("angler " + states.CurrentState + (z ? " (Z)" : string.Empty) +
+                (animator != null && animator.CurrentState != null ? ", animation " + animator.CurrentState : string.Empty));
+            Bobber bobber = player.GetComponentInChildren<Bobber>();
+            Animator bobberAnimator = bobber == null ? null : bobber.GetComponent<Animator>();
+            if (bobberAnimator != null && bobberAnimator.CurrentState != null)
+            {
+                parts.Add("bobber " + bobberAnimator.CurrentState);
+            }
+            List<string> floating = Engine.AllObjects.Where(go => go.activeInHierarchy && go.GetComponent<FloatingText>() != null)
+                .Select(go => go.GetComponent<TMP_Text>()).Where(t => t != null && !string.IsNullOrWhiteSpace(t.text))
+                .Select(t => "\"" + OneLine(t.text) + "\"").ToList();
+            if (floating.Count > 0)
+            {
+                parts.Add("floating " + string.Join(" ", floating));
+            }
+            if (cam != null)
+            {
+                foreach (var source in new[] { new { name = "music", audio = cam.musicSource }, new { name = "ambiance", audio = cam.ambianceSource } })
+                {
+                    if (source.audio != null && source.audio.isPlaying && source.audio.clip != null)
+                    {
+                        parts.Add(source.name + " " + source.audio.clip.name + " (volume " + source.audio.volume.ToString("0.##", CultureInfo.InvariantCulture) + ")");
+                    }
+                }
+            }
+            return string.Join("; ", parts);
         }
 
         /// <summary>The tutorial step while one runs, and the finger with its helper text when shown.</summary>

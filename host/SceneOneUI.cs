@@ -603,15 +603,12 @@ namespace ClickerFishing.Host
             translate.label = panel.titleSettings;
             panel.textVersion = Tmp("VersionText", panel.transform);
             var music = Btn("MuteMusicButton", panel.transform, panel.MuteMusicPressed);
-            Label("MusicLabel", music.transform, "Label_Music");
             panel.iconMusicOn = Node("IconMusicOn", music.transform);
             panel.iconMusicOff = Node("IconMusicOff", music.transform, false);
             var sound = Btn("MuteSoundButton", panel.transform, panel.MuteSoundPressed);
-            Label("SoundLabel", sound.transform, "Label_Sound");
             panel.iconAudioOn = Node("IconAudioOn", sound.transform);
             panel.iconAudioOff = Node("IconAudioOff", sound.transform, false);
-            var language = Btn("LanguageButton", panel.transform, panel.LanguagePressed);
-            Label("LanguageLabel", language.transform, "Label_Language");
+            Btn("LanguageButton", panel.transform, panel.LanguagePressed);
             Btn("CloseButton", panel.transform, panel.Close);
 
             var languages = Panel<LanguagePanel>("LanguagePanel", panel.transform);

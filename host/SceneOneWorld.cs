@@ -304,7 +304,7 @@ namespace ClickerFishing.Host
                 SceneKit.Set(stateManager, "_stateObject", idle.gameObject);
 
                 fishingRod = SceneKit.Make<FishingRod>("FishingRod", player.transform);
-                fishingRod.gameObject.AddComponent<AudioSource>();
+                fishingRod.gameObject.AddComponent<AudioSource>().clip = new AudioClip { name = "FishingRodReel" };
                 fishingRod.fishEffectSpawnPoint = SceneKit.Make("FishEffectSpawnPoint", fishingRod.transform).transform;
                 fishingRod.fishEffectSpawnPoint.position = new Vector3(1.5f, -2f, 0f);
                 var fishSense = Particles("FishSenseEffect", prefabs);

@@ -41,8 +41,8 @@ namespace ClickerFishing
         [SerializeField] private int highestWaterCount;
 
         /// <summary>
-        /// The setter copies the value into lakeData; AscensionReset writes the field directly, so
-        /// the saved count is left as it was.
+        /// The setter copies the value into lakeData; HardReset writes the field directly, so the
+        /// saved count is left as it was.
         /// </summary>
         public int HighestWaterCount
         {
@@ -267,7 +267,7 @@ namespace ClickerFishing
             fish = 0;
             fishPerSecond = 0;
             fishPerTap = 1;
-            highestWaterCount = 0;
+            HighestWaterCount = 0;
         }
 
         private void Update()
@@ -579,6 +579,7 @@ namespace ClickerFishing
                 Debug.LogWarning("GameManager: " + e.Message);
                 fish = decimal.MaxValue;
             }
+            Systems.Global.Instance.CurrentGameData.fish = fish;
         }
 
         /// <summary>

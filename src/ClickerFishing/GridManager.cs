@@ -510,6 +510,10 @@ namespace ClickerFishing
                 }
                 else if (slotToPurchase.SetToClear && !slotToPurchase.ReadyToBreak)
                 {
+                    // hasEnoughFish is cleared on this branch and on the one that breaks a ready
+                    // tile, so neither a gold-fish purchase nor a trip to the bowl or shop raises
+                    // the fish price of the next slot.
+                    hasEnoughFish = false;
                     if (Globals.Instance.GameManager.GoldFish >= slotToPurchase.GoldSlotPrice)
                     {
                         GoldSlotClearedEvent?.Invoke();
@@ -520,9 +524,6 @@ namespace ClickerFishing
                         // call.
                         slotToPurchase.ReadyToBreak = true;
                         goldSlotClearing = false;
-                        // hasEnoughFish is cleared only on the two branches that break a gold
-                        // tile, so breaking one does not raise the fish price of the next slot.
-                        hasEnoughFish = false;
                         _goldSlotsClearedCount++;
                         Global.Instance.CurrentGameData.goldSlotsTransformed = _goldSlotsClearedCount;
                         Globals.Instance.FrameworkBindings.Analytics.BypassTimer(

@@ -165,8 +165,8 @@ namespace ClickerFishing.Shop
         {
             if (Global.Instance.SaveManager.DoesSaveExist(Global.Instance.SaveManager.GetSaveName()))
             {
-                Shop.GoldFishInBowl = Global.Instance.CurrentGameData.shopData.goldFishInBowl;
                 Shop.GoldFishBowlMultiplier = Global.Instance.CurrentGameData.shopData.bowlMultiplier;
+                Shop.GoldFishInBowl = Global.Instance.CurrentGameData.shopData.goldFishInBowl;
             }
             else //No save file
             {

@@ -75,8 +75,8 @@ namespace ClickerFishing.Systems
                     LocalNotifications.TapEventNotification((int)Globals.Instance.EventManager.currentTimeUntilNextTappingEvent);
 
                 //Gold Block
-                if ((int)Globals.Instance.GridManager.goldSlotBreakTimeSeconds > 30)
-                    LocalNotifications.SetGoldBlockNotification((int)Globals.Instance.GridManager.goldSlotBreakTimeSeconds);
+                if ((int)Global.Instance.CurrentGameData.lakeData.goldSlotTimer > 30)
+                    LocalNotifications.SetGoldBlockNotification((int)Global.Instance.CurrentGameData.lakeData.goldSlotTimer);
                 
 
             }

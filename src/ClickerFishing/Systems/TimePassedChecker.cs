@@ -83,10 +83,10 @@ namespace ClickerFishing.Systems
                         fishingTime = (float)timeSpan.TotalSeconds - rainTime;
                         decimal fishGained = 0;
                         decimal rainFishGained = 0;
-                        //first hour guaranteed
-                        fishGained += decimal.Round(Globals.Instance.GameManager.GetCalculatedFPS() * (decimal)Mathf.Max(rainTime, 3600));
+                        //first hour guaranteed: its rainy part with the rain multiplier
+                        fishGained += decimal.Round(Globals.Instance.GameManager.GetCalculatedFPS() * (decimal)Mathf.Min(rainTime, 3600));
                         Globals.Instance.GameManager.CurrentIdleFishMultiplier = 1f;
-                        //rest until rain ending (unless rain less than 1hr -> 0), no multiplier -> normal FPS
+                        //rest of the first hour after the rain (none if rain lasts 1hr or more), no multiplier -> normal FPS
                         fishGained += decimal.Round(Globals.Instance.GameManager.GetCalculatedFPS() * (decimal)Mathf.Max(3600 - rainTime, 0));
                         rainTime = Mathf.Max(rainTime - 3600, 0);
                         fishingTime = (float)timeSpan.TotalSeconds - Mathf.Max(3600 - rainTime, 0);

@@ -123,6 +123,10 @@ namespace ClickerFishing.Tutorial
             Globals.Instance.Player.InputManager.TileSelectedEvent -= InputManager_TileSelectedEvent;
             UIManager.Instance.contraptionPanel.landTileInfoWindow.WindowClosedEvent -= WindowClosed;
             UIManager.Instance.contraptionPanel.inventory.items[0].ItemSelectedEvent -= ItemSelected;
+            if (tutorialTextBox != null)
+            {
+                tutorialTextBox.PopupClosedEvent -= ShowFingerSprite;
+            }
             base.OnDisable();
         }
 

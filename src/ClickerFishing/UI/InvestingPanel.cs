@@ -64,8 +64,8 @@ namespace ClickerFishing.UI
         {
             // The deposit button doubles as withdraw, so its label follows the Invested state
             // rather than a fixed key.
-            if (_investing.Invested) deposit.GetComponentInChildren<TextMeshProUGUI>().text = Language.Get("Invest_Withdraw");
-            else deposit.GetComponentInChildren<TextMeshProUGUI>().text = Language.Get("Invest_Deposit");
+            if (_investing.Invested) deposit.GetComponentInChildren<TextMeshProUGUI>(true).text = Language.Get("Invest_Withdraw");
+            else deposit.GetComponentInChildren<TextMeshProUGUI>(true).text = Language.Get("Invest_Deposit");
 
             // The localized format takes the colour code as argument 0 and the value as argument
             // 1; the colour follows the sign of the total change, not of the value.

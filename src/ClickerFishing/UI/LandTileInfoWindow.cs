@@ -103,7 +103,7 @@ namespace ClickerFishing.UI
 
                 // This writes the button label through the first text component under the purchase
                 // button, not through buttonTitleText.
-                purchaseButton.GetComponentInChildren<TextMeshProUGUI>().text = Language.Get("Grid_Remove");
+                purchaseButton.GetComponentInChildren<TextMeshProUGUI>(true).text = Language.Get("Grid_Remove");
             }
         }
 

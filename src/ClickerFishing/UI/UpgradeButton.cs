@@ -83,7 +83,9 @@ namespace ClickerFishing.UI
                 unlockRequirementText.text = Language.GetWithParams(
                     "Perk_Water_Tile", _perk.waterRequirement - Globals.Instance.GridManager.waterSlots);
             }
-
+            // Rows are built before GridManager.Init loads the water count, so the unlock price
+            // follows the requirement text here.
+            unlockButtonPriceText.text = $"<sprite=\"iconsUI\" name=\"goldfish01\">x {(_perk.waterRequirement - Globals.Instance.GridManager.waterSlots) * 5}";
         }
 
         /// <summary>
