@@ -681,9 +681,9 @@ namespace ClickerFishing.Host
         static CrossPromotionPopup BuildCrossPromotionPopup(Transform ui)
         {
             var panel = Panel<CrossPromotionPopup>("CrossPromotionPopup", ui);
-            panel.bundleId = "com.velleza.idleanimals";
-            panel.playStoreURL = "market://details?id=com.velleza.idleanimals";
-            panel.iosURL = "itms-apps://itunes.apple.com/app/idle-animals";
+            panel.bundleId = "com.example.promoted";
+            panel.playStoreURL = "market://details?id=com.example.promoted";
+            panel.iosURL = "itms-apps://apps.example/promoted";
             panel.title = Tmp("Title", panel.transform);
             panel.note = Node("RewardNote", panel.transform);
             panel.rewardText = Tmp("RewardText", panel.note.transform);

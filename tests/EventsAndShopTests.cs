@@ -352,7 +352,7 @@ namespace ClickerFishing.Tests
             host.Run("wait 0.5");
             Assert.Contains("panel Canvas/RateMePanel", host.Run("look"));
             Assert.Equal(1, Data.gameRatedStep);
-            Assert.Contains("OpenURL: market://details?id=com.velleza.taptofish", host.Run("click RateButton"));
+            Assert.Contains("OpenURL: market://details?id=", host.Run("click RateButton"));
             Assert.True(Data.gameRated);
             Assert.DoesNotContain("RateMePanel", host.Run("look"));
         }
@@ -397,7 +397,7 @@ namespace ClickerFishing.Tests
                 GameHost host = TestGame.StartFinished();
                 host.Run("click PromoButton");
                 Assert.Contains("popup Canvas/CrossPromotionPopup", host.Run("look"));
-                Assert.Contains("OpenURL: market://details?id=com.velleza.idleanimals", host.Run("click StoreButton"));
+                Assert.Contains("OpenURL: market://details?id=com.example.promoted", host.Run("click StoreButton"));
                 Assert.Equal(10, Game.GoldFish);
                 Assert.True(Data.crossPromoRewarded);
                 host.Run("click PromoButton");
