@@ -12,13 +12,10 @@ namespace FyberPlugin
 
     public class AdResult
     {
-        public AdResult(AdFormat format, string message)
+        public AdResult(string message)
         {
-            AdFormat = format;
             Message = message;
         }
-
-        public AdFormat AdFormat { get; private set; }
 
         public string Message { get; private set; }
     }
@@ -38,11 +35,8 @@ namespace FyberPlugin
         private static float _videoEnd;
         private static string _closeMessage;
 
-        public static bool UserConsent { get; private set; }
-
         public static void SetUserConsent(bool consent)
         {
-            UserConsent = consent;
             Engine.Report("Ad: user consent " + (consent ? "given" : "withdrawn"));
         }
 
@@ -87,7 +81,7 @@ namespace FyberPlugin
                 Action<AdResult> viewer = _viewer;
                 _viewer = null;
                 Engine.Report("Ad: rewarded video " + (_closeMessage == "CLOSE_FINISHED" ? "finished" : "not shown") + " (" + _closeMessage + ")");
-                viewer(new AdResult(AdFormat.REWARDED_VIDEO, _closeMessage));
+                viewer(new AdResult(_closeMessage));
             }
         }
 
@@ -97,7 +91,6 @@ namespace FyberPlugin
             _requester = null;
             _viewer = null;
             _videoReady = false;
-            UserConsent = false;
         }
     }
 }

@@ -7,17 +7,13 @@ public static class LocalNotification
     public enum NotificationExecuteMode
     {
         Inexact,
-        Exact,
-        ExactAndAllowWhileIdle,
     }
 
     public class Notification
     {
-        public int Id;
         public long Delay;
         public string Title;
         public string Message;
-        public NotificationExecuteMode ExecuteMode;
     }
 
     /// <summary>Stand-in only: the notifications scheduled and not cancelled, by id.</summary>
@@ -33,7 +29,7 @@ public static class LocalNotification
     public static void SendNotification(int id, long delay, string title, string message, Color32 bgColor, bool sound,
         string soundName, bool vibrate, bool lights, string bigIcon, NotificationExecuteMode executeMode)
     {
-        Scheduled[id] = new Notification { Id = id, Delay = delay, Title = title, Message = message, ExecuteMode = executeMode };
+        Scheduled[id] = new Notification { Delay = delay, Title = title, Message = message };
         Engine.Report("Notification " + id + " scheduled in " + delay + " s: " + title + " / " + message);
     }
 

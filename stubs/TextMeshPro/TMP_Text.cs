@@ -8,7 +8,6 @@ namespace TMPro
     public abstract class TMP_Text : MaskableGraphic
     {
         private static readonly Regex LinkTag = new Regex("<link=[\"']?([^\"'>]*)[\"']?>(.*?)</link>", RegexOptions.Singleline);
-        private static readonly Regex AnyTag = new Regex("<[^>]*>");
 
         private string _text = string.Empty;
         [System.NonSerialized] private TMP_TextInfo _textInfo;
@@ -38,7 +37,7 @@ namespace TMPro
                     _textInfo.linkInfo = new TMP_LinkInfo[links.Count];
                     for (int i = 0; i < links.Count; i++)
                     {
-                        _textInfo.linkInfo[i] = new TMP_LinkInfo(links[i].Groups[1].Value, AnyTag.Replace(links[i].Groups[2].Value, string.Empty));
+                        _textInfo.linkInfo[i] = new TMP_LinkInfo(links[i].Groups[1].Value);
                     }
                 }
                 return _textInfo;
@@ -63,22 +62,15 @@ namespace TMPro
     public struct TMP_LinkInfo
     {
         private readonly string _id;
-        private readonly string _text;
 
-        public TMP_LinkInfo(string id, string text)
+        public TMP_LinkInfo(string id)
         {
             _id = id;
-            _text = text;
         }
 
         public string GetLinkID()
         {
             return _id;
-        }
-
-        public string GetLinkText()
-        {
-            return _text;
         }
     }
 }

@@ -10,15 +10,11 @@ namespace UnityEngine
         }
     }
 
-    public class AndroidJavaObject : IDisposable
+    public class AndroidJavaObject
     {
         public AndroidJavaObject(string className, params object[] args)
         {
-            ClassName = className;
         }
-
-        /// <summary>Stand-in only: the Java class name given (or the method that answered it).</summary>
-        public string ClassName { get; }
 
         // An object-valued call answers a new object, except getLaunchIntentForPackage: no such app.
         public ReturnType Call<ReturnType>(string methodName, params object[] args)
@@ -39,10 +35,6 @@ namespace UnityEngine
             }
         }
 
-        public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) => Call<ReturnType>(methodName, args);
-
-        public void CallStatic(string methodName, params object[] args) => Call(methodName, args);
-
         // A static object field (currentActivity) answers a new object; other fields default.
         public FieldType GetStatic<FieldType>(string fieldName)
         {
@@ -51,12 +43,6 @@ namespace UnityEngine
                 return (FieldType)(object)new AndroidJavaObject(fieldName);
             }
             return default;
-        }
-
-        public FieldType Get<FieldType>(string fieldName) => default;
-
-        public void Dispose()
-        {
         }
     }
 

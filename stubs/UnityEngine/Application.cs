@@ -4,38 +4,10 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform
-    {
-        OSXEditor = 0,
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
-        WindowsEditor = 7,
-        IPhonePlayer = 8,
-        Android = 11,
-        LinuxPlayer = 13,
-        LinuxEditor = 16
-    }
-
     public enum SystemLanguage
     {
-        Chinese = 6,
         English = 10,
-        French = 14,
-        German = 15,
-        Italian = 21,
-        Japanese = 22,
-        Korean = 23,
-        Portuguese = 28,
-        Russian = 30,
-        Spanish = 34,
-        Unknown = 42
-    }
-
-    public enum NetworkReachability
-    {
-        NotReachable = 0,
-        ReachableViaCarrierDataNetwork = 1,
-        ReachableViaLocalAreaNetwork = 2
+        Spanish = 34
     }
 
     public static class Application
@@ -55,20 +27,10 @@ namespace UnityEngine
             }
         }
 
-        public static string dataPath => AppContext.BaseDirectory;
         public static string version => "1.0";
-        public static string productName => "ClickerFishing";
-        public static string identifier => "com.clickerfishing.game";
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-        public static bool isEditor => false;
-        public static bool isMobilePlatform => false;
         public static SystemLanguage systemLanguage => SystemLanguage.English;
-        public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static int targetFrameRate { get; set; } = -1;
 
         public static void OpenURL(string url) => Engine.Report("OpenURL: " + url);
-
-        public static void Quit() => Engine.Report("Application.Quit");
     }
 
     public static class SleepTimeout
@@ -85,7 +47,6 @@ namespace UnityEngine
         public static int width { get; set; } = DefaultWidth;
         public static int height { get; set; } = DefaultHeight;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-        public static float dpi => 420f;
 
         internal static void Reset()
         {

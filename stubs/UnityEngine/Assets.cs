@@ -50,58 +50,21 @@ namespace UnityEngine
         }
 
         public string text => m_Text;
-        public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(m_Text);
         public override string ToString() => m_Text;
     }
 
     public class Sprite : Object
     {
-        public Rect rect { get; set; } = new Rect(0f, 0f, 100f, 100f);
-        public Vector2 pivot { get; set; } = new Vector2(50f, 50f);
-        public float pixelsPerUnit { get; set; } = 100f;
     }
 
     public class AudioClip : Object
     {
-        // 0 = unknown length: a source playing it keeps playing until stopped.
-        public float length { get; set; }
     }
 
     public class Material : Object
     {
-        public Color color { get; set; } = Color.white;
-
         public Material()
         {
-        }
-
-        public Material(Material source)
-        {
-            name = source.name;
-            color = source.color;
-        }
-    }
-
-    public class Mesh : Object
-    {
-    }
-
-    public class Texture : Object
-    {
-        public int width { get; set; }
-        public int height { get; set; }
-    }
-
-    public class Texture2D : Texture
-    {
-        public Texture2D()
-        {
-        }
-
-        public Texture2D(int width, int height)
-        {
-            this.width = width;
-            this.height = height;
         }
     }
 }

@@ -7,7 +7,6 @@ namespace UnityEngine
         [SerializeField] private float m_Aspect = -1f;
 
         public bool orthographic { get; set; } = true;
-        public Color backgroundColor { get; set; } = Color.black;
 
         public float orthographicSize
         {
@@ -21,11 +20,6 @@ namespace UnityEngine
             get => m_Aspect > 0f ? m_Aspect : (float)Screen.width / Screen.height;
             set => m_Aspect = value;
         }
-
-        public void ResetAspect() => m_Aspect = -1f;
-
-        public int pixelWidth => Screen.width;
-        public int pixelHeight => Screen.height;
 
         /// <summary>The first active, enabled camera tagged "MainCamera".</summary>
         public static Camera main
@@ -64,11 +58,5 @@ namespace UnityEngine
                 ((position.y - cam.y) / halfHeight + 1f) / 2f * Screen.height,
                 position.z - cam.z);
         }
-
-        public Vector3 ScreenToViewportPoint(Vector3 position) =>
-            new Vector3(position.x / Screen.width, position.y / Screen.height, position.z);
-
-        public Vector3 ViewportToWorldPoint(Vector3 position) =>
-            ScreenToWorldPoint(new Vector3(position.x * Screen.width, position.y * Screen.height, position.z));
     }
 }

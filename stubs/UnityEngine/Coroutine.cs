@@ -19,57 +19,6 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        private readonly double until;
-
-        // The stand-in's "real time" is unscaled game time.
-        public WaitForSecondsRealtime(float time)
-        {
-            until = Time.unscaledTimeExact + time;
-        }
-
-        public override bool keepWaiting => Time.unscaledTimeExact + 1e-5 < until;
-    }
-
-    public sealed class WaitForEndOfFrame : YieldInstruction
-    {
-    }
-
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public virtual void Reset()
-        {
-        }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> predicate;
-
-        public WaitUntil(Func<bool> predicate)
-        {
-            this.predicate = predicate;
-        }
-
-        public override bool keepWaiting => !predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            this.predicate = predicate;
-        }
-
-        public override bool keepWaiting => predicate();
-    }
-
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour owner;
@@ -82,7 +31,6 @@ namespace UnityEngine
         private double resumeAt;
         private WWW waitWww;
         private Coroutine waitCoroutine;
-        private CustomYieldInstruction waitCustom;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator root)
         {
@@ -125,10 +73,6 @@ namespace UnityEngine
             {
                 return;
             }
-            if (waitCustom != null && waitCustom.keepWaiting)
-            {
-                return;
-            }
             if (Time.timeExact + 1e-5 < resumeAt)
             {
                 return;
@@ -141,7 +85,6 @@ namespace UnityEngine
         {
             waitWww = null;
             waitCoroutine = null;
-            waitCustom = null;
             resumeAt = 0;
             while (!done)
             {
@@ -183,9 +126,6 @@ namespace UnityEngine
                         return;
                     case Coroutine c:
                         waitCoroutine = c;
-                        return;
-                    case CustomYieldInstruction custom:
-                        waitCustom = custom;
                         return;
                     case IEnumerator nested:
                         stack.Push(nested);

@@ -38,21 +38,11 @@ namespace UnityEngine
         /// <summary>Every Debug.Log* line and stand-in report.</summary>
         public static event Action<string> Logged;
 
-        /// <summary>Run in each frame after the input is made current and before Start/Update
-        /// (the UI stand-in dispatches its queued pointer actions here). Kept by Reset.</summary>
-        public static readonly List<Action> BeforeUpdate = new List<Action>();
-
-        /// <summary>Run by Reset, so other stand-ins can clear their own statics. Kept by Reset.</summary>
-        public static readonly List<Action> OnReset = new List<Action>();
-
         /// <summary>The lines reported since the last Reset.</summary>
         public static IReadOnlyList<string> LogLines => logLines;
 
-        /// <summary>Live GameObjects in creation order (prefab assets included).</summary>
+        /// <summary>Live GameObjects in creation order.</summary>
         public static IEnumerable<GameObject> AllObjects => LiveObjects().ToArray();
-
-        /// <summary>True between BeginBuild and EndBuild.</summary>
-        public static bool Building => buildDepth > 0;
 
         public static void Report(string line)
         {
@@ -90,7 +80,7 @@ namespace UnityEngine
         }
 
         /// <summary>Tests: destroys everything at once (no messages), time and input back to zero,
-        /// the stand-in's statics cleared. Scene builders, Logged, BeforeUpdate and OnReset are kept.</summary>
+        /// the stand-in's statics cleared. Scene builders and Logged are kept.</summary>
         public static void Reset()
         {
             foreach (GameObject go in objects)
@@ -116,10 +106,6 @@ namespace UnityEngine
             foreach (MethodInfo reset in StandInHooks("Reset"))
             {
                 reset.Invoke(null, null);
-            }
-            foreach (Action a in OnReset.ToArray())
-            {
-                a();
             }
         }
 
@@ -147,18 +133,9 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Makes a root GameObject a prefab asset: a template kept out of the running world
-        /// (no messages, no Update, not found by Find/FindObjectOfType); Instantiate makes live copies
-        /// with the same activeSelf.</summary>
-        public static GameObject MakePrefab(GameObject root)
-        {
-            root.isPrefabAsset = true;
-            return root;
-        }
-
         // ---- frames ----
 
-        /// <summary>One frame: time, input, BeforeUpdate hooks, Start, Update, coroutines, trigger
+        /// <summary>One frame: time, input, Step hooks, Start, Update, coroutines, trigger
         /// enters, destroys due, a requested scene load; then the frame's input is cleared.</summary>
         public static void Frame()
         {
@@ -177,17 +154,6 @@ namespace UnityEngine
                     catch (Exception ex)
                     {
                         ReportException(step.DeclaringType.Name + ".Step", ex);
-                    }
-                }
-                foreach (Action hook in BeforeUpdate.ToArray())
-                {
-                    try
-                    {
-                        hook();
-                    }
-                    catch (Exception ex)
-                    {
-                        ReportException("BeforeUpdate", ex);
                     }
                 }
                 inputLive = false;

@@ -11,14 +11,8 @@ namespace UnityEngine
         [NonSerialized] internal Transform m_Transform;
         [NonSerialized] internal bool activeSelfFlag = true;
         [NonSerialized] internal bool keepOnLoad;
-        // A prefab asset (Engine.MakePrefab) is a template outside the running world.
-        [NonSerialized] internal bool isPrefabAsset;
         [NonSerialized] private string m_Tag = "Untagged";
         [NonSerialized] private int m_Layer;
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         public GameObject(string name)
         {
@@ -45,7 +39,7 @@ namespace UnityEngine
         {
             get
             {
-                if (destroyed || isPrefabAsset || !activeSelfFlag)
+                if (destroyed || !activeSelfFlag)
                 {
                     return false;
                 }
@@ -54,7 +48,7 @@ namespace UnityEngine
             }
         }
 
-        // Active by the activeSelf chain alone (a prefab asset's own children count as active).
+        // Active by the activeSelf chain alone.
         internal bool activeInTree =>
             !destroyed && activeSelfFlag && (m_Transform.m_Parent == null || m_Transform.m_Parent.gameObject.activeInTree);
 
@@ -90,7 +84,7 @@ namespace UnityEngine
         {
             foreach (RequireComponent req in type.GetCustomAttributes<RequireComponent>(true))
             {
-                foreach (Type needed in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+                foreach (Type needed in new[] { req.m_Type0 })
                 {
                     if (needed != null && GetComponent(needed) == null)
                     {
@@ -170,15 +164,11 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
-
         public T GetComponentInChildren<T>(bool includeInactive)
         {
             T[] all = GetComponentsInChildren<T>(includeInactive);
             return all.Length > 0 ? all[0] : default;
         }
-
-        public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 
         // Self, then the children depth-first; without includeInactive only active objects count.
         public T[] GetComponentsInChildren<T>(bool includeInactive)
@@ -206,8 +196,6 @@ namespace UnityEngine
                 Collect(child.gameObject, includeInactive, found);
             }
         }
-
-        public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
 
         public T GetComponentInParent<T>(bool includeInactive)
         {
@@ -251,20 +239,6 @@ namespace UnityEngine
                     match = t != null && t.name == parts[i];
                 }
                 if (match && (!fromRoot || t.m_Parent == null))
-                {
-                    return go;
-                }
-            }
-            return null;
-        }
-
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            foreach (GameObject go in Engine.LiveObjects())
-            {
-                if (go.activeInHierarchy && go.m_Tag == tag)
                 {
                     return go;
                 }

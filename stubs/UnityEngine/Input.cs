@@ -8,41 +8,33 @@ namespace UnityEngine
     {
         Began = 0,
         Moved = 1,
-        Stationary = 2,
         Ended = 3,
         Canceled = 4
     }
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
 
         public Touch(Vector2 position, TouchPhase phase) : this()
         {
             this.position = position;
             this.phase = phase;
-            tapCount = 1;
         }
     }
 
     public enum KeyCode
     {
-        None = 0,
-        Backspace = 8,
-        Tab = 9,
-        Return = 13,
         Escape = 27,
-        Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Delete = 127,
-        UpArrow = 273, DownArrow, RightArrow, LeftArrow,
-        RightShift = 303, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt,
-        Mouse0 = 323, Mouse1, Mouse2
+        Alpha1 = 49, Alpha2, Alpha3,
+        H = 104,
+        N = 110,
+        R = 114,
+        T = 116,
+        Y = 121,
+        RightArrow = 275, LeftArrow,
+        LeftControl = 306
     }
 
     public static class Input
@@ -60,7 +52,7 @@ namespace UnityEngine
         private static State now = new State();
         private static Vector3 lastMousePosition;
 
-        // Setters write to the frame being run while the Engine's BeforeUpdate hooks run
+        // Setters write to the frame being run while the Engine's Step hooks run
         // (pointer dispatch), otherwise to the next frame.
         private static State Target => Engine.inputLive ? now : next;
 
@@ -75,7 +67,6 @@ namespace UnityEngine
 
         public static void SetKeyDown(KeyCode key) => Target.keysDown.Add(key);
         public static void SetKeyUp(KeyCode key) => Target.keysUp.Add(key);
-        public static void SetAxis(string axisName, float value) => Target.axes[axisName] = value;
 
         // Engine: the frame begins (what was set becomes current) / ends (cleared).
         internal static void BeginFrame()
@@ -103,8 +94,6 @@ namespace UnityEngine
         public static Touch[] touches => (Touch[])now.touches.Clone();
         public static int touchCount => now.touches.Length;
         public static Touch GetTouch(int index) => now.touches[index];
-        public static bool touchSupported => true;
-        public static bool mousePresent => false;
 
         // Follows touch 0 (stays where it was last).
         public static Vector3 mousePosition => lastMousePosition;
@@ -121,12 +110,9 @@ namespace UnityEngine
 
         public static bool GetKeyDown(KeyCode key) => now.keysDown.Contains(key);
         public static bool GetKeyUp(KeyCode key) => now.keysUp.Contains(key);
-        public static bool GetKey(KeyCode key) => now.keysDown.Contains(key);
 
         public static bool anyKeyDown => now.keysDown.Count > 0 || GetMouseButtonDown(0);
-        public static bool anyKey => anyKeyDown || GetMouseButton(0);
 
         public static float GetAxis(string axisName) => now.axes.TryGetValue(axisName, out float v) ? v : 0f;
-        public static float GetAxisRaw(string axisName) => GetAxis(axisName);
     }
 }

@@ -62,8 +62,6 @@ namespace UnityEngine
             Engine.QueueDestroy(obj, t);
         }
 
-        public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
-
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -88,9 +86,6 @@ namespace UnityEngine
 
         // ---- Instantiate ----
 
-        public static T Instantiate<T>(T original) where T : Object =>
-            (T)Cloner.Clone(original, null, false, false, default, default);
-
         public static T Instantiate<T>(T original, Transform parent) where T : Object =>
             (T)Cloner.Clone(original, parent, false, false, default, default);
 
@@ -102,20 +97,6 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
             (T)Cloner.Clone(original, parent, false, true, position, rotation);
-
-        public static Object Instantiate(Object original) => Cloner.Clone(original, null, false, false, default, default);
-
-        public static Object Instantiate(Object original, Transform parent) =>
-            Cloner.Clone(original, parent, false, false, default, default);
-
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) =>
-            Cloner.Clone(original, parent, instantiateInWorldSpace, false, default, default);
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) =>
-            Cloner.Clone(original, null, false, true, position, rotation);
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) =>
-            Cloner.Clone(original, parent, false, true, position, rotation);
 
         internal Object ShallowCopy() => (Object)MemberwiseClone();
     }

@@ -7,12 +7,6 @@ namespace UnityEngine
     {
         private int m_Mask;
 
-        public int value
-        {
-            get => m_Mask;
-            set => m_Mask = value;
-        }
-
         public static implicit operator int(LayerMask mask) => mask.m_Mask;
         public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
 
@@ -35,8 +29,6 @@ namespace UnityEngine
             return -1;
         }
 
-        public static string LayerToName(int layer) => layer >= 0 && layer < names.Length ? names[layer] ?? "" : "";
-
         public static int GetMask(params string[] layerNames)
         {
             int mask = 0;
@@ -54,14 +46,7 @@ namespace UnityEngine
 
     public class Collider2D : Behaviour
     {
-        [SerializeField] private bool m_IsTrigger;
         [SerializeField] private Vector2 m_Offset;
-
-        public bool isTrigger
-        {
-            get => m_IsTrigger;
-            set => m_IsTrigger = value;
-        }
 
         public Vector2 offset
         {
@@ -74,8 +59,6 @@ namespace UnityEngine
         internal virtual bool Holds(Vector2 point) => false;
 
         internal virtual Rect WorldBox => new Rect();
-
-        public bool OverlapPoint(Vector2 point) => Live && Holds(point);
     }
 
     public class BoxCollider2D : Collider2D
@@ -108,8 +91,6 @@ namespace UnityEngine
     {
         public Collider2D collider { get; internal set; }
         public Transform transform => collider != null ? collider.transform : null;
-        public Vector2 point { get; internal set; }
-        public float distance => 0f;
 
         public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }
@@ -117,7 +98,6 @@ namespace UnityEngine
     public static class Physics2D
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
-        public const int AllLayers = -1;
 
         private static HashSet<(int, int)> overlapping = new HashSet<(int, int)>();
 
@@ -129,14 +109,11 @@ namespace UnityEngine
             {
                 if ((layerMask & (1 << c.gameObject.layer)) != 0 && c.Holds(origin))
                 {
-                    return new RaycastHit2D { collider = c, point = origin };
+                    return new RaycastHit2D { collider = c };
                 }
             }
             return new RaycastHit2D();
         }
-
-        public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers) =>
-            Raycast(point, Vector2.zero, 0f, layerMask).collider;
 
         private static List<Collider2D> Colliders()
         {

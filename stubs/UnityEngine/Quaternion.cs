@@ -14,8 +14,6 @@ namespace UnityEngine
         public static Quaternion Euler(float x, float y, float z) => new Quaternion { eulerAngles = new Vector3(x, y, z) };
         public static Quaternion Euler(Vector3 euler) => new Quaternion { eulerAngles = euler };
 
-        // Angles add up; the stand-in does not compose real rotations.
-        public static Quaternion operator *(Quaternion a, Quaternion b) => Euler(a.eulerAngles + b.eulerAngles);
         public static bool operator ==(Quaternion a, Quaternion b) => a.eulerAngles == b.eulerAngles;
         public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
 

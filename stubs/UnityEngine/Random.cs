@@ -16,17 +16,5 @@ namespace UnityEngine
         public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
 
         public static float Range(float min, float max) => min + (float)(rng.Next(0, int.MaxValue) / (double)(int.MaxValue - 1)) * (max - min);
-
-        public static float value => Range(0f, 1f);
-
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                double angle = rng.NextDouble() * 2 * System.Math.PI;
-                double radius = System.Math.Sqrt(rng.NextDouble());
-                return new Vector2((float)(System.Math.Cos(angle) * radius), (float)(System.Math.Sin(angle) * radius));
-            }
-        }
     }
 }

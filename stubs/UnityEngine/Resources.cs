@@ -14,10 +14,7 @@ namespace UnityEngine
         private static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
         private static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
 
-        /// <summary>Stand-in only: the folder read from (default: AppContext.BaseDirectory/Resources).</summary>
-        public static string Root { get; set; }
-
-        private static string Folder => Root ?? Path.Combine(AppContext.BaseDirectory, "Resources");
+        private static string Folder => Path.Combine(AppContext.BaseDirectory, "Resources");
 
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
 
@@ -36,10 +33,6 @@ namespace UnityEngine
                 cache[path] = asset;
             }
             return systemTypeInstance.IsInstanceOfType(asset) ? asset : null;
-        }
-
-        public static void UnloadUnusedAssets()
-        {
         }
 
         internal static void Reset()

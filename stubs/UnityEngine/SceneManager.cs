@@ -8,13 +8,6 @@ namespace UnityEngine.SceneManagement
     {
         public int buildIndex { get; internal set; }
         public string name { get; internal set; }
-        public bool isLoaded => true;
-    }
-
-    public enum LoadSceneMode
-    {
-        Single = 0,
-        Additive = 1
     }
 
     public static class SceneManager
@@ -34,8 +27,6 @@ namespace UnityEngine.SceneManagement
         public static Scene GetActiveScene() =>
             new Scene { buildIndex = activeIndex, name = names.TryGetValue(activeIndex, out string n) ? n : "" };
 
-        public static int sceneCountInBuildSettings => builders.Count;
-
         /// <summary>During a frame: at the end of that frame (after the destroys); otherwise at once.</summary>
         public static void LoadScene(int sceneBuildIndex)
         {
@@ -52,19 +43,6 @@ namespace UnityEngine.SceneManagement
             {
                 Load(sceneBuildIndex);
             }
-        }
-
-        public static void LoadScene(string sceneName)
-        {
-            foreach (KeyValuePair<int, string> pair in names)
-            {
-                if (pair.Value == sceneName)
-                {
-                    LoadScene(pair.Key);
-                    return;
-                }
-            }
-            Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been registered");
         }
 
         internal static void LoadPending()

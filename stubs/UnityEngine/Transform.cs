@@ -1,11 +1,10 @@
 // Stand-in for the Unity engine's Transform and RectTransform (not the engine): parent/children and plain position values (world position = parent's + local; rotation and scale are kept, not applied).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         [NonSerialized] internal Transform m_Parent;
         [NonSerialized] internal readonly List<Transform> children = new List<Transform>();
@@ -43,12 +42,6 @@ namespace UnityEngine
             set => m_LocalRotation = Quaternion.Euler(value);
         }
 
-        public Vector3 eulerAngles
-        {
-            get => rotation.eulerAngles;
-            set => rotation = Quaternion.Euler(value);
-        }
-
         public Vector3 localScale
         {
             get => m_LocalScale;
@@ -57,14 +50,6 @@ namespace UnityEngine
 
         public Vector3 lossyScale =>
             m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale);
-
-        public void Translate(Vector3 translation) => position += translation;
-
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
-
-        public void Rotate(Vector3 eulers) => localEulerAngles += eulers;
-
-        public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
 
         // ---- hierarchy ----
 
@@ -125,56 +110,6 @@ namespace UnityEngine
             return false;
         }
 
-        // A direct child by name, or a path "Child/Grandchild"; inactive children count.
-        public Transform Find(string n)
-        {
-            Transform t = this;
-            foreach (string part in n.Split('/'))
-            {
-                Transform next = null;
-                foreach (Transform child in t.children)
-                {
-                    if (child.name == part && !child.destroyed)
-                    {
-                        next = child;
-                        break;
-                    }
-                }
-                if (next == null)
-                {
-                    return null;
-                }
-                t = next;
-            }
-            return t;
-        }
-
-        public int GetSiblingIndex() => m_Parent == null ? 0 : m_Parent.children.IndexOf(this);
-
-        public void SetSiblingIndex(int index)
-        {
-            if (m_Parent == null)
-            {
-                return;
-            }
-            m_Parent.children.Remove(this);
-            m_Parent.children.Insert(Mathf.Clamp(index, 0, m_Parent.children.Count), this);
-        }
-
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
-        public void DetachChildren()
-        {
-            foreach (Transform child in children.ToArray())
-            {
-                child.SetParent(null, true);
-            }
-        }
-
-        public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
-
         // Puts another Transform (a RectTransform) in this one's place, keeping values and hierarchy.
         internal Transform ReplaceWith(Transform other)
         {
@@ -205,8 +140,6 @@ namespace UnityEngine
     {
         private Vector2 m_SizeDelta = new Vector2(100f, 100f);
         private Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
-        private Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f);
-        private Vector2 m_AnchorMax = new Vector2(0.5f, 0.5f);
 
         // The stand-in puts the anchored position straight into localPosition (x, y).
         public Vector2 anchoredPosition
@@ -219,24 +152,6 @@ namespace UnityEngine
         {
             get => m_SizeDelta;
             set => m_SizeDelta = value;
-        }
-
-        public Vector2 pivot
-        {
-            get => m_Pivot;
-            set => m_Pivot = value;
-        }
-
-        public Vector2 anchorMin
-        {
-            get => m_AnchorMin;
-            set => m_AnchorMin = value;
-        }
-
-        public Vector2 anchorMax
-        {
-            get => m_AnchorMax;
-            set => m_AnchorMax = value;
         }
 
         // The size is sizeDelta (anchors are not stretched in the stand-in).

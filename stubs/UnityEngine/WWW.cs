@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public class WWW : IDisposable
+    public class WWW
     {
         private static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 
@@ -16,16 +16,12 @@ namespace UnityEngine
 
         public WWW(string url)
         {
-            this.url = url;
             task = Fetch(url);
         }
 
-        public string url { get; }
         public bool isDone => task.IsCompleted;
         public string text => isDone ? m_Text : "";
-        public byte[] bytes => isDone ? m_Bytes : new byte[0];
         public string error => isDone ? m_Error : null;
-        public float progress => isDone ? 1f : 0f;
 
         private async Task Fetch(string address)
         {
@@ -58,10 +54,6 @@ namespace UnityEngine
             catch (AggregateException)
             {
             }
-        }
-
-        public void Dispose()
-        {
         }
     }
 }
