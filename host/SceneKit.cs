@@ -82,16 +82,6 @@ namespace ClickerFishing.Host
             return button;
         }
 
-        /// <summary>A UI button object tagged so that the UI blocks taps through it.</summary>
-        public static Button MakeButton(string name, Transform parent, UnityEngine.Events.UnityAction handler = null)
-        {
-            var button = Make<Button>(name, parent);
-            button.gameObject.tag = "Button";
-            if (handler != null)
-                button.onClick.AddListener(handler);
-            return button;
-        }
-
         /// <summary>
         /// Gives every serialized engine-typed field of every component below the roots that the
         /// scene left empty a blank placeholder: art, sound and UI parts the scene does not name.

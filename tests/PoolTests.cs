@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-using System.Reflection;
+using ClickerFishing.Host;
 using ClickerFishing.Pooling;
 using UnityEngine;
 using Xunit;
@@ -27,10 +27,10 @@ namespace ClickerFishing.Tests
 
             var parent = new GameObject("PoolParent").transform;
             FloatingTextPool pool = new GameObject("FloatingTextPool").AddComponent<FloatingTextPool>();
-            SetField(pool, "_objectPrefab", prefab);
-            SetField(pool, "_objectParent", parent);
-            SetField(pool, "_objectAmount", 2);
-            SetField(pool, "_shouldGrow", true);
+            SceneKit.Set(pool, "_objectPrefab", prefab);
+            SceneKit.Set(pool, "_objectParent", parent);
+            SceneKit.Set(pool, "_objectAmount", 2);
+            SceneKit.Set(pool, "_shouldGrow", true);
 
             pool.Init();
             Assert.Equal(2, parent.childCount);
@@ -59,18 +59,6 @@ namespace ClickerFishing.Tests
             pool.ReturnObjectToPool(null);
             pool.ReturnObjectToPool(prefab);
             Assert.Equal(3, parent.childCount);
-        }
-
-        private static void SetField(object target, string name, object value)
-        {
-            Type type = target.GetType();
-            FieldInfo field = null;
-            while (field == null && type != null)
-            {
-                field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-                type = type.BaseType;
-            }
-            field.SetValue(target, value);
         }
     }
 }

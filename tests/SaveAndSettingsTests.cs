@@ -194,8 +194,7 @@ namespace ClickerFishing.Tests
             // was left is moved back).
             host.Run("leave");
             BackgroundManager background = UnityEngine.Object.FindObjectOfType<BackgroundManager>();
-            FieldInfo paused = typeof(BackgroundManager).GetField("_dateTimeWhenPaused", BindingFlags.Instance | BindingFlags.NonPublic);
-            paused.SetValue(background, ((DateTime)paused.GetValue(background)).AddMinutes(-30));
+            SceneKit.Set(background, "_dateTimeWhenPaused", SceneKit.Get<DateTime>(background, "_dateTimeWhenPaused").AddMinutes(-30));
             decimal beforeReturn = Game.GetFishCollected();
             host.Run("return");
             host.Run("wait 1");
