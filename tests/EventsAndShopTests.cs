@@ -123,12 +123,14 @@ namespace ClickerFishing.Tests
             Assert.Equal(1, Data.eventData.biggestBigFish);
         }
 
-        /// <summary>D3: without taps the meter drains and the fish escapes: nothing gained, no result shown.</summary>
+        /// <summary>D3: without taps the meter drains and the fish escapes: nothing gained, "Fish Escaped!" shown, then faded.</summary>
         [Fact]
         public void BigFishEscapesWithoutTaps()
         {
             GameHost host = ReadyEvent(EventType.BigFish);
             decimal fish = Game.GetFishCollected();
+            CanvasGroup result = Events.bigFishEvent.bigFishGainedText.GetComponentInParent<CanvasGroup>();
+            result.alpha = 0f; // as a caught fish's fade leaves it
             host.Run("click TapEventButton");
             for (int i = 0; i < 40 && Events.BigFishEventActive(); i++)
             {
@@ -137,8 +139,12 @@ namespace ClickerFishing.Tests
             Assert.False(Events.BigFishEventActive());
             string look = host.Run("look");
             Assert.DoesNotContain("meter BigFishMeter", look);
-            Assert.DoesNotContain("text Big", look);
+            Assert.Contains("text BigFishGainedText \"Fish Escaped!\"", look);
+            Assert.DoesNotContain("text BigGoldFishGainedText", look);
+            Assert.Equal(1f, result.alpha);
             host.Run("wait 5");
+            Assert.DoesNotContain("text Big", host.Run("look"));
+            Assert.Equal(1f, result.alpha);
             Assert.Equal(fish, Game.GetFishCollected());
             Assert.Equal(0, Game.GoldFish);
             Assert.Equal(20, ShopState.GoldFishInBowl);
@@ -190,6 +196,7 @@ namespace ClickerFishing.Tests
             host.Run("click RainButton");
             host.Run("wait 0.2"); // the video is loaded; the panel stops waiting for it at once
             Assert.Contains("playing rewarded video", host.Run("click WatchAdButton"));
+            host.Run("click WatchAdButton"); // pressed again while it plays: still one video
             Assert.False(Events.rainEvent.IsActivated());
             host.Run("wait 3.5");
             Assert.True(Events.rainEvent.IsActivated());

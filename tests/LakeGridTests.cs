@@ -402,6 +402,7 @@ namespace ClickerFishing.Tests
                     data.fish = 1000;
                     data.lakeData.highestLakeReached = 1;
                     SetPerkLevel(data, PerkBase.PerkType.SardinePacking, 10);
+                    SetPerkLevel(data, PerkBase.PerkType.TopSpot, 2);
                 }, (8, ToolBase.Tool.FishHook, 1, ContraptionBase.Direction.Null));
             LakeConfirmationPanel panel = UIManager.Instance.hud.lakeConfirmation;
 
@@ -437,8 +438,13 @@ namespace ClickerFishing.Tests
             Assert.Empty(Tools.playerTools);
             Assert.Equal(0m, Tools.CombinedFPS);
             Assert.Equal(decimal.Round(fish / 10), decimal.Round(Fish));
-            Assert.Equal(2f, Game.CurrentLakeMultiplier);
+            Assert.Equal(2.2f, Game.CurrentLakeMultiplier, 4); // lake 2 times Top Spot's 1.1
             Assert.Equal(CameraMovement.View.Main, UIManager.Instance.camMovement.currentView);
+
+            host.Run("quit");
+            host = GameHost.Start(host.DataPath);
+            host.Run("wait 3");
+            Assert.Equal(2.2f, Game.CurrentLakeMultiplier, 4);
         }
     }
 }

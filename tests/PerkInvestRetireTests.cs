@@ -206,6 +206,15 @@ namespace ClickerFishing.Tests
             Assert.Equal(3.15f, Game.CurrentLakeMultiplier, 4);
             Assert.Equal(2.1f, Game.CurrentAscensionMultiplier, 4);
             Assert.NotNull(GameObject.Find("FishpocalypseBackground"));
+
+            // At 6.615 a tap pays 6; the surplus pays a whole fish each time it reaches 1: 6, 7, 6, 7.
+            decimal fish = Fish;
+            for (int i = 0; i < 4; i++)
+            {
+                host.Run("tap");
+            }
+            host.Run("wait 1");
+            Assert.Equal(fish + 26, Fish);
         }
 
         /// <summary>

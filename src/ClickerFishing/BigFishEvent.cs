@@ -90,6 +90,7 @@ namespace ClickerFishing
         private void FishEscaped()
         {
             BigFishEventEnding(false);
+            ShowBigFishEventResult(0, 0, false);
             Globals.Instance.AudioManager.PlayAudio(effectsAudioSource, "BigFishEscape01", Audio.AudioManager.AudioType.Effects);
         }
 
@@ -106,6 +107,8 @@ namespace ClickerFishing
             bigFishGainedText.text = "Fish Escaped!";
             _eventTime = Time.time;
             CanvasGroup cg = bigFishGainedText.GetComponentInParent<CanvasGroup>();
+            // A caught fish's fade leaves the group at 0.
+            cg.alpha = 1f;
             bigFishGainedText.gameObject.SetActive(true);
 
             yield return new WaitForSeconds(2f);

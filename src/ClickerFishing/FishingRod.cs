@@ -60,9 +60,10 @@ namespace ClickerFishing
         }
 
         /// <summary>
-        /// Uses the rate from GameManager, not _fishPerTap on this rod. The fractional part builds
-        /// up in fishSurplus and pays out as whole fish. Example: at 2.25 per tap the surplus runs
-        /// 0.25, 0.5, 0.75, 1, so the fourth tap returns 3.25.
+        /// Uses the rate from GameManager, not _fishPerTap on this rod. A tap pays the whole part;
+        /// the fractional part builds up in fishSurplus and pays out as whole fish. Example: at 2.25
+        /// per tap the surplus runs 0.25, 0.5, 0.75, 1, so the first three taps return 2 and the
+        /// fourth returns 3.
         /// </summary>
         private decimal CalculateFishToGain()
         {
@@ -75,6 +76,7 @@ namespace ClickerFishing
             decimal fluctuatingFish = decimal.Floor(finalAmountToGain);
 
             fishSurplus += finalAmountToGain - fluctuatingFish;
+            finalAmountToGain = fluctuatingFish;
 
             if (fishSurplus >= 1)
             {

@@ -291,6 +291,7 @@ namespace ClickerFishing
                 // The one-second wait lets the transition start before the grid is rebuilt.
                 yield return new WaitForSeconds(1f);
                 ResetLake();
+                Globals.Instance.GameManager.CurrentLakeMultiplier *= Globals.Instance.Player.PerkManager.GetMultiplier(PerkBase.PerkType.TopSpot);
                 StartCoroutine(Globals.Instance.Player.PauseAutorods(4));
 
                 // Stopped before the fish total is rewritten below.
@@ -384,8 +385,8 @@ namespace ClickerFishing
                 Global.Instance.CurrentGameData.lakeData.gridSlotDatas.Clear();
             }
 
-            // Set to the plain lake number here; LoadExistingLake also applies the TopSpot perk
-            // multiplier.
+            // Set to the plain lake number here; NextLake and LoadExistingLake also apply the
+            // TopSpot perk multiplier.
             Globals.Instance.GameManager.CurrentLakeMultiplier = currentLake;
 
             Lake lakeConfig = levelConfig.GetLakeConfig(level);

@@ -260,7 +260,11 @@ namespace ClickerFishing.UI
                     // With a finish callback the reward waits for AdFinished; without one it is
                     // granted at once.
                     if (Systems.Global.Instance.AdManager.Ads.AdCallback != null)
+                    {
+                        // Added once, however often the button is pressed before the video ends.
+                        Systems.Global.Instance.AdManager.Ads.AdCallback.AdFinishedEvent -= AdFinished;
                         Systems.Global.Instance.AdManager.Ads.AdCallback.AdFinishedEvent += AdFinished;
+                    }
                     else
                     {
                         // Pre-increment: counts 1-4 give the normal buff and 5 gives
