@@ -316,10 +316,12 @@ namespace ClickerFishing.Host
             }
             Button button = target.GetComponent<Button>();
             bool pressable = button == null || (button.enabled && button.interactable);
+            GameObject cover = EventSystem.Pointer.CoverOf(target);
             WaitForPointer();
             EventSystem.Pointer.Click(target);
             WaitForPointer();
-            output.AppendLine("clicked " + PathOf(target) + (pressable ? string.Empty : " (not interactable)"));
+            output.AppendLine(cover != null ? PathOf(target) + " is covered: the click lands on " + PathOf(cover)
+                : "clicked " + PathOf(target) + (pressable ? string.Empty : " (not interactable)"));
         }
 
         private void RunDrag(string[] words, StringBuilder output)
@@ -528,7 +530,7 @@ namespace ClickerFishing.Host
                 {
                     if (button.gameObject.activeInHierarchy && Owner(button.gameObject, panelSet) == panel)
                     {
-                        buttons.Add(button.gameObject.name + (button.enabled && button.interactable ? string.Empty : " (not interactable)"));
+                        buttons.Add(button.gameObject.name + ButtonState(button));
                     }
                 }
                 var items = new List<string>();
@@ -567,7 +569,7 @@ namespace ClickerFishing.Host
                 Button button = go.GetComponent<Button>();
                 if (button != null && go.activeInHierarchy && Owner(go, panelSet) == null)
                 {
-                    loose.Add(go.name + (button.enabled && button.interactable ? string.Empty : " (not interactable)"));
+                    loose.Add(go.name + ButtonState(button));
                 }
             }
             if (loose.Count > 0)
@@ -591,6 +593,13 @@ namespace ClickerFishing.Host
                 }
             }
             return sb.ToString().TrimEnd('\n', '\r');
+        }
+
+        /// <summary>What stops a press: " (not interactable)", " (covered)" when another object lies over it.</summary>
+        private static string ButtonState(Button button)
+        {
+            return (button.enabled && button.interactable ? string.Empty : " (not interactable)") +
+                (EventSystem.Pointer.CoverOf(button.gameObject) == null ? string.Empty : " (covered)");
         }
 
         private static bool IsPanel(GameObject go)

@@ -264,6 +264,7 @@ namespace ClickerFishing.Host
             row.priceText = Tmp("PriceText", row._purchaseButton.transform);
             row.buyingMultiplier = Tmp("BuyingMultiplierText", row._purchaseButton.transform);
             var overlay = Node("LockedOverlay", row.transform, false);
+            EventSystem.Pointer.Covers(overlay, row.gameObject);
             row.perkLockedOverlay = overlay;
             row.unlockRequirementText = Tmp("RequirementText", overlay.transform);
             row.orText = Tmp("OrText", overlay.transform);
@@ -612,7 +613,7 @@ namespace ClickerFishing.Host
             Btn("CloseButton", panel.transform, panel.Close);
 
             var languages = Panel<LanguagePanel>("LanguagePanel", panel.transform);
-            languages.titleText = Tmp("Title", languages.transform);
+            languages.titleText = Label("Title", languages.transform, "Settings_Language_Title");
             LanguageBtn(languages.transform, LanguageCode.EN, "Label_English");
             LanguageBtn(languages.transform, LanguageCode.ES, "Label_Spanish");
             Btn("CloseButton", languages.transform, languages.Close);
@@ -700,6 +701,7 @@ namespace ClickerFishing.Host
         {
             var panel = Node<ConsentPanel>("ConsentPanel", parent);
             panel.gameObject.tag = "BlockRayCast";
+            EventSystem.Pointer.Covers(panel.gameObject, null);
             panel.gameObject.AddComponent<Image>();
             SceneKit.Set(panel, "termsOfUseURL", "https://legal.example/terms-of-use");
             SceneKit.Set(panel, "privacyPolicyURL", "https://legal.example/privacy-policy");

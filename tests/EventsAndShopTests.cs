@@ -371,11 +371,29 @@ namespace ClickerFishing.Tests
             GameHost host = GameHost.Start(TestGame.NewDataDir());
             host.Run("wait 3");
             Assert.Contains("panel ConsentCanvas/ConsentPanel", host.Run("look"));
+
+            // The panel covers the screen: taps and the buttons outside it reach nothing.
+            for (int i = 0; i < 10; i++)
+            {
+                host.Run("tap");
+            }
+            host.Run("tap 540 1500");
+            host.Run("wait 1");
+            Assert.Equal(0m, Game.GetFishCollected());
+            Assert.Equal(Tutorial.TutorialManager.TutorialStateType.Tap10x, Game.TutorialManager.currentStateType);
+            Assert.Contains("ShopButton is covered: the click lands on ConsentCanvas/ConsentPanel", host.Run("click ShopButton"));
+            string look = host.Run("look");
+            Assert.DoesNotContain("ShopPanel", look);
+            Assert.Contains("ShopButton (covered)", look);
+
             Assert.Contains("OpenURL: https://legal.example/terms-of-use", host.Run("click TermsOfUseButton"));
             Assert.Contains("OpenURL: https://legal.example/privacy-policy", host.Run("click PrivacyPolicyButton"));
             Assert.Contains("Ad: user consent given", host.Run("click AcceptButton"));
             Assert.True(Data.termsAccepted);
             Assert.DoesNotContain("ConsentPanel", host.Run("look"));
+            host.Run("tap");
+            host.Run("wait 1");
+            Assert.Equal(1m, Game.GetFishCollected());
 
             host.Run("quit");
             host = GameHost.Start(host.DataPath);

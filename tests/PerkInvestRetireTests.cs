@@ -53,12 +53,19 @@ namespace ClickerFishing.Tests
         {
             GameHost host = TestGame.StartFinished(data =>
             {
+                data.fish = 1000000;
                 data.goldFish = 12;
                 ShowRows(data, false, Type.Perky);
             });
             GoTo(host, "LakeViewButton");
             ClearLandTile(host);
             GoTo(host, "PerkViewButton");
+
+            // A locked row's overlay covers its upgrade button.
+            Assert.Contains("UpgradeButton_RainHat (covered)", host.Run("look"));
+            Assert.Contains("is covered: the click lands on Canvas/UpgradePanel/ButtonHolder/Perk_RainHat/LockedOverlay",
+                host.Run("click UpgradeButton_RainHat"));
+            Assert.Equal(0, Perk(Type.RainHat).CurrentLevel);
 
             host.Run("click UnlockButton_TouchTapping");
             Assert.Equal(7, Game.GoldFish);

@@ -311,6 +311,7 @@ namespace ClickerFishing.Tests
 
             host.Run("click SettingsButton");
             host.Run("click LanguageButton");
+            Assert.StartsWith("\"Language\"", PanelTexts(host.Run("look"), "SettingsPanel/LanguagePanel"));
             Assert.DoesNotContain("Exception", host.Run("click LanguageButton_ES"));
             string look = host.Run("look");
             Assert.Equal("\"Ajustes\" | \"Versión 1.0\"", PanelTexts(look, "SettingsPanel"));

@@ -35,6 +35,7 @@ namespace ClickerFishing.Tests
             Assert.Equal(grid.levelConfig.GetLakeConfig(1).removableSlots, data.lakeData.removableSlotsLeft);
             Assert.Contains("ConsentPanel", host.Run("look"));
 
+            host.Run("click AcceptButton");
             host.Run("tap");
             host.Run("wait 1");
             decimal fish = Globals.Instance.GameManager.GetFishCollected();

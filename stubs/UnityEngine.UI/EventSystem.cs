@@ -30,6 +30,7 @@ namespace UnityEngine.EventSystems
         public static class Pointer
         {
             private static readonly Queue<Action> _actions = new Queue<Action>();
+            private static readonly Dictionary<GameObject, GameObject> _covers = new Dictionary<GameObject, GameObject>();
             private static Action _followUp;
             private static GameObject _dragTarget;
 
@@ -40,6 +41,42 @@ namespace UnityEngine.EventSystems
             public static bool Busy
             {
                 get { return _actions.Count > 0 || _followUp != null; }
+            }
+
+            /// <summary>
+            /// The scene marks, as its layout would place it, that cover lies over area (null: the
+            /// whole screen). While cover is active, the pointer on anything in area but outside
+            /// cover hits cover.
+            /// </summary>
+            public static void Covers(GameObject cover, GameObject area)
+            {
+                _covers[cover] = area;
+            }
+
+            /// <summary>The active cover over target (null: a point on no UI object), or null.</summary>
+            public static GameObject CoverOf(GameObject target)
+            {
+                foreach (KeyValuePair<GameObject, GameObject> cover in _covers)
+                {
+                    if (cover.Key != null && cover.Key.activeInHierarchy && !IsUnder(target, cover.Key) &&
+                        (cover.Value == null || IsUnder(target, cover.Value)))
+                    {
+                        return cover.Key;
+                    }
+                }
+                return null;
+            }
+
+            private static bool IsUnder(GameObject target, GameObject parent)
+            {
+                for (Transform t = target == null ? null : target.transform; t != null; t = t.parent)
+                {
+                    if (t.gameObject == parent)
+                    {
+                        return true;
+                    }
+                }
+                return false;
             }
 
             public static void Click(GameObject target)
@@ -82,6 +119,7 @@ namespace UnityEngine.EventSystems
             private static void Reset()
             {
                 _actions.Clear();
+                _covers.Clear();
                 _followUp = null;
                 _dragTarget = null;
                 Target = null;
@@ -93,6 +131,7 @@ namespace UnityEngine.EventSystems
                 {
                     return;
                 }
+                target = CoverOf(target) ?? target;
                 Vector3 p = target.transform.position;
                 Vector2 pos = new Vector2(p.x, p.y);
                 Press(target, pos, TouchPhase.Began);

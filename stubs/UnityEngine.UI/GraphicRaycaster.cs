@@ -1,4 +1,4 @@
-// Stand-in for Unity UI's GraphicRaycaster (not the engine): answers the pointer's target of this frame when it lies under this raycaster's object.
+// Stand-in for Unity UI's GraphicRaycaster (not the engine): answers the pointer's target of this frame, or the cover over it, when it lies under this raycaster's object.
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
 
@@ -8,7 +8,7 @@ namespace UnityEngine.UI
     {
         public void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
         {
-            GameObject target = EventSystem.Pointer.Target;
+            GameObject target = EventSystem.Pointer.CoverOf(EventSystem.Pointer.Target) ?? EventSystem.Pointer.Target;
             if (target == null || !target.activeInHierarchy || !isActiveAndEnabled)
             {
                 return;
