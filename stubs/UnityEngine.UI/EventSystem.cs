@@ -24,7 +24,7 @@ namespace UnityEngine.EventSystems
         /// <summary>
         /// Stand-in only (not Unity API). Each call queues one pointer action; the next frame without
         /// a pending action plays it before Update: Input gets touch 0 at the position, GraphicRaycaster
-        /// answers the target, and the handlers of the target (or of its nearest parent that has
+        /// answers the target (or the cover over it), and the handlers of the target (or of its nearest parent that has
         /// one) are called; a click's handlers on the frame after, with the Ended touch.
         /// </summary>
         public static class Pointer
@@ -69,14 +69,7 @@ namespace UnityEngine.EventSystems
 
             private static bool IsUnder(GameObject target, GameObject parent)
             {
-                for (Transform t = target == null ? null : target.transform; t != null; t = t.parent)
-                {
-                    if (t.gameObject == parent)
-                    {
-                        return true;
-                    }
-                }
-                return false;
+                return target != null && target.transform.IsChildOf(parent.transform);
             }
 
             public static void Click(GameObject target)

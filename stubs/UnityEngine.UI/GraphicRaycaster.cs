@@ -13,13 +13,9 @@ namespace UnityEngine.UI
             {
                 return;
             }
-            for (Transform t = target.transform; t != null; t = t.parent)
+            if (target.transform.IsChildOf(transform))
             {
-                if (t == transform)
-                {
-                    resultAppendList.Add(new RaycastResult { gameObject = target });
-                    return;
-                }
+                resultAppendList.Add(new RaycastResult { gameObject = target });
             }
         }
     }
