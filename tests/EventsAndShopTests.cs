@@ -37,6 +37,7 @@ namespace ClickerFishing.Tests
             host.Run("click TapEventButton");
             Assert.Contains("LaunchEventButton (not interactable)", host.Run("look"));
             Assert.False(Events.TappingEventReady);
+            Assert.Equal((int)(60 - Data.eventData.tappingEventProgress), Events.TappingEventCooldownLeft()); // the first wait is 60 s
 
             host.Run("wait 10");
             string look = host.Run("look");
@@ -193,6 +194,8 @@ namespace ClickerFishing.Tests
         public void RainForRewardedVideos()
         {
             GameHost host = TestGame.StartFinished(data => data.rainAdsWatched = 3);
+            int started = 0;
+            Events.rainEvent.EventStartedEvent += () => started++;
             host.Run("click RainButton");
             host.Run("wait 0.2"); // the video is loaded; the panel stops waiting for it at once
             Assert.Contains("playing rewarded video", host.Run("click WatchAdButton"));
@@ -200,6 +203,7 @@ namespace ClickerFishing.Tests
             Assert.False(Events.rainEvent.IsActivated());
             host.Run("wait 3.5");
             Assert.True(Events.rainEvent.IsActivated());
+            Assert.Equal(1, started); // one rain, one start
             Assert.Equal(4, Data.rainAdsWatched);
             float rain = Events.rainEvent.GetDurationLeft();
             Assert.InRange(rain, 3590f, 3600f);

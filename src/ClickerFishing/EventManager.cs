@@ -278,12 +278,9 @@ namespace ClickerFishing
                 DailyResetTimer();
             }
 
-            // The saved type is restored only when progress is not positive, which includes right
-            // after a daily reset.
-            if (_tappingProgressTimer <= 0)
-            {
-                _nextEventType = Global.Instance.CurrentGameData.eventData.nextEventType;
-            }
+            // The saved type is restored whatever the progress, so an event that was ready keeps
+            // the type it was saved with.
+            _nextEventType = Global.Instance.CurrentGameData.eventData.nextEventType;
         }
 
         private void DailyResetTimer()
@@ -346,9 +343,9 @@ namespace ClickerFishing
                 return 0;
             }
 
-            // With base 60, count 3 and saved progress 50, this gives 60 × 2 − 50 = 70. The int
-            // cast truncates, and negative results are clamped to 0.
-            int cooldown = (int)((baseTimeUntilNextTappingEvent * (dailyTappingEventCount - 1)) - Global.Instance.CurrentGameData.eventData.tappingEventProgress);
+            // With a wait of 180 (base 60, count 3) and saved progress 50, this gives 180 − 50 =
+            // 130. The int cast truncates, and negative results are clamped to 0.
+            int cooldown = (int)(currentTimeUntilNextTappingEvent - Global.Instance.CurrentGameData.eventData.tappingEventProgress);
 
             if (cooldown < 0) cooldown = 0;
 

@@ -52,15 +52,10 @@ namespace ClickerFishing
         }
 
         /// <summary>
-        /// Raises EventStartedEvent and then calls ActivateBuff(float), which raises it again.
+        /// Calls ActivateBuff(float), which raises EventStartedEvent once.
         /// </summary>
         public override void ActivateBuff()
         {
-            if(EventStartedEvent != null)
-            {
-                EventStartedEvent();
-            }
-
             ActivateBuff(baseDuration);
         }
 
