@@ -166,6 +166,12 @@ namespace ClickerFishing
                         moveToPosition = upgradeViewPosition;
                         UIManager.Instance.contraptionPanel.Close();
                     }
+                    else if (currentView == View.Upgrades)
+                    {
+                        // Upgrades to Upgrades keeps the target and sets a zero distance.
+                        _distance = Vector3.Distance(upgradeViewPosition, upgradeViewPosition);
+                        moveToPosition = upgradeViewPosition;
+                    }
 
                     Globals.Instance.AudioManager.PlayAudio(ambianceSource, Globals.Instance.AudioManager.ambiance_upgrades, AudioManager.AudioType.Null);
                     Globals.Instance.AudioManager.PlayMusic(musicSource, Globals.Instance.AudioManager.music_upgrades, AudioManager.AudioType.Music, true);
@@ -201,12 +207,18 @@ namespace ClickerFishing
                         {
                             transitionEffects.PlayEffect(TransitionEffects.EffectType.CloudsUp);
                             transitionEffects.PlayEffect(TransitionEffects.EffectType.BubblesDown);
+                            Globals.Instance.AudioManager.PlayAudio(transitionAudioSource, Globals.Instance.AudioManager.transition_mainToContraption, AudioManager.AudioType.Effects);
                         }
 
-                        Globals.Instance.AudioManager.PlayAudio(transitionAudioSource, Globals.Instance.AudioManager.transition_mainToContraption, AudioManager.AudioType.Effects);
                         _distance = Vector3.Distance(upgradeViewPosition, contraptionViewPosition);
                         moveToPosition = contraptionViewPosition;
                         UIManager.Instance.upgradePanel.Close();
+                    }
+                    else if (currentView == View.Contraptions)
+                    {
+                        // Contraptions to Contraptions keeps the target and sets a zero distance.
+                        _distance = Vector3.Distance(contraptionViewPosition, contraptionViewPosition);
+                        moveToPosition = contraptionViewPosition;
                     }
 
                     Globals.Instance.AudioManager.PlayAudio(ambianceSource, Globals.Instance.AudioManager.ambiance_contraptions, AudioManager.AudioType.Null);

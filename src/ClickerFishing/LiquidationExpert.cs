@@ -25,7 +25,7 @@ namespace ClickerFishing
                 float totalEffect = Mathf.Abs(effectChange * Mathf.Max(_currentLevel, 1));
                 string descPostfix = string.Empty;
 
-                if(effectChange < 1f)
+                if(Mathf.Abs(effectChange) < 1f)
                 {
                     totalEffect = totalEffect * 100;
                     descPostfix = "%";

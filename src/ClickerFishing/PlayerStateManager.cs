@@ -33,7 +33,7 @@ namespace ClickerFishing
 
         /// <summary>
         /// Each state lives on its own child object named after State. For StateType.Null the
-        /// object is created without a component and the current type stays unchanged.
+        /// object is created without a component.
         /// </summary>
         private void SetState(StateType type)
         {
@@ -56,6 +56,9 @@ namespace ClickerFishing
                 case StateType.BigFish:
                     _stateObject.AddComponent<BigFishState>();
                     _currentStateType = StateType.BigFish;
+                    break;
+                case StateType.Null:
+                    _currentStateType = StateType.Null;
                     break;
             }
         }
