@@ -105,7 +105,6 @@ namespace ClickerFishing
         private IEnumerator FadeOutFishGainedFail()
         {
             bigFishGainedText.text = "Fish Escaped!";
-            _eventTime = Time.time;
             CanvasGroup cg = bigFishGainedText.GetComponentInParent<CanvasGroup>();
             // A caught fish's fade leaves the group at 0.
             cg.alpha = 1f;
@@ -113,6 +112,8 @@ namespace ClickerFishing
 
             yield return new WaitForSeconds(2f);
 
+            // Taken after the wait, so the fade starts from a zero fraction and ends within 1 s.
+            _eventTime = Time.time;
             while (cg.alpha > 0f)
             {
                 float distCovered = (Time.time - _eventTime);

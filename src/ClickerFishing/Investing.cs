@@ -51,10 +51,11 @@ namespace ClickerFishing
 
         private void OnEnable()
         {
-            // Offline time is counted in whole 60-second steps. For example, 150 seconds away
-            // gives 2 cycles and the remaining 30 seconds are dropped.
+            // Offline time is counted in whole cycles of the saved cycle length. For example, 150
+            // seconds away with 60-second cycles gives 2 cycles and the remaining 30 seconds are
+            // dropped.
             if (_invested == true)
-                SkipCycles(Mathf.FloorToInt(TimePassedChecker.GetTimePassedInSeconds() / 60f));
+                SkipCycles(Mathf.FloorToInt(TimePassedChecker.GetTimePassedInSeconds() / currentCycleDuration));
         }
 
         private void Update()
