@@ -52,7 +52,10 @@ namespace ClickerFishing.UI
 
         public void PurchasePressed(Shop.Shop.PurchaseType typeToPurchase)
         {
-            bowl.OnPurchasePressed();
+            if (typeToPurchase == Shop.Shop.PurchaseType.FishBowl)
+                bowl.OnPurchasePressed();
+            else
+                Shop.Shop.PurchaseGoldFish(typeToPurchase);
         }
     }
 }
