@@ -39,6 +39,7 @@ namespace ClickerFishing.UI
             if (gameObject.activeInHierarchy)
             {
                 Close();
+                return;
             }
             else if (!gameObject.activeInHierarchy)
             {

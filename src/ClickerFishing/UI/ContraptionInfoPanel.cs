@@ -117,6 +117,7 @@ namespace ClickerFishing.UI
                         {
                             selectedTool = contraption;
                             toolDescription.text = Language.Get(selectedTool.descriptionKey);
+                            costText.text = Language.Get("Grid_Cost");
                             toolDescription.text = toolDescription.text.Replace("<NEWLINE>", "\n");
                             break;
                         }

@@ -81,14 +81,13 @@ namespace ClickerFishing.UI
             contraptionPrice.text = $"<sprite=\"IconsUI\" name=\"fish02\">{NumberFormatter.FormatNumber(tool.CurrentCost)}";
             contraptionDescription.text = selectedTool.FormattedDescription;
             contraptionDescription.text = contraptionDescription.text.Replace("<NEWLINE>", "\n");
-            // Deactivated tools keep the previous level colour, since neither branch changes it.
             if (tool.CurrentState == ToolBase.State.Boosted)
             {
                 contraptionLevel.color = boostedLevelColor;
             }
-            else if (tool.CurrentState != ToolBase.State.Deactivated)
+            else
             {
-                contraptionLevel.color = Color.white;
+                contraptionLevel.color = normalLevelColor;
             }
             contraptionLevel.text = $"<sprite=\"iconsUI\" name=\"lvl\">{selectedTool.ActiveLevel.ToString()}";
             contraptionIcon.sprite = selectedTool.icon;

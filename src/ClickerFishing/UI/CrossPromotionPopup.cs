@@ -30,10 +30,11 @@ namespace ClickerFishing.UI
 
         public void Open()
         {
-            // Open toggles, but sound, text and layout below run on every call.
+            // Open toggles; sound, text and layout below run only when this call opens the popup.
             if (gameObject.activeInHierarchy)
             {
                 Close();
+                return;
             }
             else
             {
@@ -85,8 +86,8 @@ namespace ClickerFishing.UI
             try
             {
                 intent = packageManager.Call<AndroidJavaObject>("getLaunchIntentForPackage", bundleId);
-                Globals.Instance.FrameworkBindings.Analytics.IdleAnimalsOpened(true, Global.Instance.CurrentGameData.landsTransformed);
                 activity.Call("startActivity", intent);
+                Globals.Instance.FrameworkBindings.Analytics.IdleAnimalsOpened(true, Global.Instance.CurrentGameData.landsTransformed);
             }
             catch(System.Exception e)
             {

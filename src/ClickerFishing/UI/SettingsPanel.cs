@@ -50,11 +50,12 @@ namespace ClickerFishing.UI
 
         public void Open()
         {
-            // Acts as a toggle; the sound, title and icons below are refreshed even when this call
-            // closes the panel.
+            // Acts as a toggle; the sound, title and icons below are refreshed only when this call
+            // opens the panel.
             if (gameObject.activeInHierarchy)
             {
                 Close();
+                return;
             }
             else
             {

@@ -152,11 +152,12 @@ namespace ClickerFishing.UI
             // the slot count is compared.
             LoadData();
             
-            UpdateLockedStatus(Globals.Instance.GridManager.waterSlots);
-            
-            // Unlock removes this subscription, so only still-locked rows keep listening for
-            // cleared slots.
+            // Subscribed once, before the lock check, so that Unlock removes this subscription and
+            // only still-locked rows keep listening for cleared slots.
+            Globals.Instance.GridManager.SlotClearedEvent -= UpdateLockedStatus;
             Globals.Instance.GridManager.SlotClearedEvent += UpdateLockedStatus;
+            
+            UpdateLockedStatus(Globals.Instance.GridManager.waterSlots);
             
             buyingMultiplier.text = Language.Get("Perk_Upgrade_Button");
         }

@@ -28,8 +28,8 @@ namespace ClickerFishing.UI
             {
                 upgradeButtons.Add(upgradeBtns[i]);
             }
-            // Each call adds another handler, so calling Initialize again without removing it
-            // repeats OpenNextPerkButton.
+            // The handler is removed first, so calling Initialize again keeps a single one.
+            Globals.Instance.GridManager.SlotClearedEvent -= OpenNextPerkButton;
             Globals.Instance.GridManager.SlotClearedEvent += OpenNextPerkButton;
         }
 
