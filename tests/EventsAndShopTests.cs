@@ -204,7 +204,14 @@ namespace ClickerFishing.Tests
             float rain = Events.rainEvent.GetDurationLeft();
             Assert.InRange(rain, 3590f, 3600f);
 
+            host.Run("click WatchAdButton"); // no video loaded: the time skip's video below brings no rain
             host.Run("click BoostShopPanel/CloseButton");
+            host.Run("click TimeSkipButton");
+            host.Run("wait 3.5");
+            host.Run("click TimeSkipAdButton");
+            host.Run("wait 3.5");
+            Assert.Equal(4, Data.rainAdsWatched);
+            rain = Events.rainEvent.GetDurationLeft();
             host.Run("click RainButton");
             host.Run("wait 0.2");
             host.Run("click WatchAdButton");

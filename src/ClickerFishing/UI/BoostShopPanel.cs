@@ -261,9 +261,13 @@ namespace ClickerFishing.UI
                     // granted at once.
                     if (Systems.Global.Instance.AdManager.Ads.AdCallback != null)
                     {
-                        // Added once, however often the button is pressed before the video ends.
-                        Systems.Global.Instance.AdManager.Ads.AdCallback.AdFinishedEvent -= AdFinished;
-                        Systems.Global.Instance.AdManager.Ads.AdCallback.AdFinishedEvent += AdFinished;
+                        // Added once, and only when this press shows a video, so another panel's
+                        // video never counts here.
+                        if (Systems.Global.Instance.AdManager.Ads.CanShowRewarded)
+                        {
+                            Systems.Global.Instance.AdManager.Ads.AdCallback.AdFinishedEvent -= AdFinished;
+                            Systems.Global.Instance.AdManager.Ads.AdCallback.AdFinishedEvent += AdFinished;
+                        }
                     }
                     else
                     {
