@@ -194,6 +194,7 @@ namespace ClickerFishing.Tests
 
             host.Run("wait 4");
             Assert.True(Slot(7).ReadyToBreak);
+            Assert.DoesNotContain("[clock]", host.Run("look")); // the countdown's last text is gone
             host.Run("click LandTileInfoWindow/PurchaseButton");
             Assert.Equal(GridManager.SlotType.ShallowWater, Slot(7).type);
             Assert.True(Slot(7).hasWhirlpool);

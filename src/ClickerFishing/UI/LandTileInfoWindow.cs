@@ -127,7 +127,8 @@ namespace ClickerFishing.UI
             }
 
             // The clock text is written only while a golden slot is counting down. Once it is
-            // ready to break, the price is blanked and the label is moved back to the centre.
+            // ready to break, the price and the clock are blanked and the label is moved back to
+            // the centre.
             if (_slotSelected.type == GridManager.SlotType.GoldenLand)
             {
                 if (_slotSelected.SetToClear && !_slotSelected.ReadyToBreak)
@@ -139,6 +140,7 @@ namespace ClickerFishing.UI
                 else if (_slotSelected.ReadyToBreak)
                 {
                     price.text = string.Empty;
+                    goldTileTimer.text = string.Empty;
                     buttonTitleText.rectTransform.localPosition = new Vector3(buttonTitleText.rectTransform.localPosition.x, 0f, buttonTitleText.rectTransform.localPosition.z);
                 }
             }
