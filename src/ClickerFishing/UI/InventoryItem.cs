@@ -220,13 +220,13 @@ namespace ClickerFishing.UI
                         {
                             if (!slot.hasContraption)
                             {
-                                // Fish are deducted using the new tool's baseCost, not the
-                                // perk-adjusted _toolCost that gated the drag.
+                                // Fish are deducted using _toolCost, the price shown and checked
+                                // when the drag began.
                                 var newContraption = _contraptionManager.CreateTool(toolType, slot);
                                 _gridManager.PlaceContraptionToSlot(slot, newContraption);
                                 
                                 //Decrease Fish here
-                                Globals.Instance.GameManager.DecreaseFishCollected((decimal) newContraption.baseCost);
+                                Globals.Instance.GameManager.DecreaseFishCollected((decimal) _toolCost);
                                 Globals.Instance.AudioManager.PlayAudio(_gridAudioSource, "ReleaseContraption16", AudioManager.AudioType.Effects);
                             }
                             else
