@@ -159,7 +159,8 @@ namespace ClickerFishing.Tests
 
         /// <summary>
         /// F2: a save left three hours ago pays the first hour in full and the rest damped, in the
-        /// away popup; the ad doubles it; leave and return pay the time away too.
+        /// away popup; the ad doubles it; leave and return pay the time away too, rain included; the
+        /// focus gained at launch pays nothing more.
         /// </summary>
         [Fact]
         public void FishEarnedWhileAwayArePaidShownAndDoubledByAnAd()
@@ -169,13 +170,17 @@ namespace ClickerFishing.Tests
             {
                 data.playerData.perkDatas.First(p => p.type == PerkBase.PerkType.Autorod).currentLevel = 2;
                 data.timeAtAppExit = DateTime.Now.AddHours(-3);
+                data.goldFish = 100;
             });
             FishGainedAfkPanel popup = UIManager.Instance.fishGainedWhileAwayPopup;
             Assert.True(popup.gameObject.activeSelf);
+            // A device gives the game focus as it starts.
+            host.Run("return");
             decimal gained = Game.GetFishCollected();
-            Assert.InRange(gained, 3600m, 3620m);
+            // 3600 + 7200 x 3^-0.75
+            Assert.InRange(gained, 6750m, 6770m);
             string look = host.Run("look");
-            Assert.Contains("\"While you were away you caught\" | \"[fish02]3.60K\"", look);
+            Assert.Contains("\"While you were away you caught\" | \"[fish02]6.75K\"", look);
             Assert.Contains("WatchAdButton", look);
 
             // The stand-in's video is requested, becomes available, plays and pays the same again.
@@ -185,7 +190,7 @@ namespace ClickerFishing.Tests
             Assert.Contains("CLOSE_FINISHED", host.Run("wait 4"));
             Assert.InRange(Game.GetFishCollected() - beforeAd, gained, gained + 5m);
             look = host.Run("look");
-            Assert.Contains("\"[fish02]7.21K\"", look);
+            Assert.Contains("\"[fish02]13.51K\"", look);
             Assert.DoesNotContain("WatchAdButton", look);
             host.Run("click OkButton");
             Assert.False(popup.gameObject.activeSelf);
@@ -201,6 +206,19 @@ namespace ClickerFishing.Tests
             Assert.True(popup.gameObject.activeSelf);
             Assert.Contains("\"[fish02]1.80K\"", host.Run("look"));
             Assert.InRange(Game.GetFishCollected() - beforeReturn, 1800m, 1803m);
+
+            // Two hours of rain bought, then three hours away: the first hour rains (x2), then
+            // an hour of rain (x2) and an hour without, damped: 7200 + (7200 + 3600) x 3^-0.75.
+            host.Run("click OkButton");
+            host.Run("click RainButton");
+            host.Run("click RainBuff1Button");
+            host.Run("click RainBuff1Button");
+            host.Run("leave");
+            SceneKit.Set(background, "_dateTimeWhenPaused", SceneKit.Get<DateTime>(background, "_dateTimeWhenPaused").AddHours(-3));
+            beforeReturn = Game.GetFishCollected();
+            host.Run("return");
+            host.Run("wait 1");
+            Assert.InRange(Game.GetFishCollected() - beforeReturn, 11920m, 11960m);
         }
 
         /// <summary>

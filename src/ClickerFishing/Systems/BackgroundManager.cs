@@ -96,7 +96,9 @@ namespace ClickerFishing.Systems
                         !Globals.Instance.FrameworkBindings.InAppPurchase.PurchaseInProgress;
                 }
             }
-            else if (focus == true)
+            // The focus gained at launch, before any loss, is skipped: loading the save already
+            // credited the time away and advanced the timers.
+            else if (focus == true && _dateTimeWhenPaused != default(DateTime))
             {
                 TimeSpan timeSpan = (DateTime.Now - _dateTimeWhenPaused);
                 // Gaps of five seconds or less credit nothing.

@@ -89,7 +89,7 @@ namespace ClickerFishing.Systems
                         //rest of the first hour after the rain (none if rain lasts 1hr or more), no multiplier -> normal FPS
                         fishGained += decimal.Round(Globals.Instance.GameManager.GetCalculatedFPS() * (decimal)Mathf.Max(3600 - rainTime, 0));
                         rainTime = Mathf.Max(rainTime - 3600, 0);
-                        fishingTime = (float)timeSpan.TotalSeconds - Mathf.Max(3600 - rainTime, 0);
+                        fishingTime = (float)timeSpan.TotalSeconds - 3600 - rainTime;
 
                         //Use rainhat multiplier as rain multiplier
                         Globals.Instance.GameManager.CurrentIdleFishMultiplier = 2 * Globals.Instance.Player.PerkManager.GetMultiplier(PerkBase.PerkType.RainHat);
@@ -98,7 +98,7 @@ namespace ClickerFishing.Systems
                         Globals.Instance.GameManager.CurrentIdleFishMultiplier = 1f;
                         rainFishGained += decimal.Round(Globals.Instance.GameManager.GetCalculatedFPS() * (decimal)fishingTime);
 
-                        float absenceTime = (float)timeSpan.TotalSeconds - 1f;
+                        float absenceTime = (float)timeSpan.TotalSeconds / 3600f;
                         rainFishGained *= (decimal)(1f / Mathf.Pow(absenceTime, 0.75f));
                         return rainFishGained + fishGained;
                     }
