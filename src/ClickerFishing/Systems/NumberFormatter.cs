@@ -124,16 +124,16 @@ namespace ClickerFishing.Systems
         {
             string mod = string.Empty;
 
-            int floor = Mathf.FloorToInt(number);
-            int charLength = floor.ToString().Length;
+            string floor = Math.Floor((double)number).ToString("F0");
+            int charLength = floor.Length;
 
             int probablyIdx = 0;
 
             if (number >= 1000)
             {
                 probablyIdx = GetImportantFigureCount(charLength);
-                String firstNum = number.ToString().Substring(0, probablyIdx);
-                String secondNum = number.ToString().Substring(probablyIdx, 2);
+                String firstNum = floor.Substring(0, probablyIdx);
+                String secondNum = floor.Substring(probablyIdx, 2);
                 String suffix = Language.Get(GetSuffix(number));
 
                 mod = firstNum + "." + secondNum + suffix;
@@ -151,7 +151,7 @@ namespace ClickerFishing.Systems
             string suffix = string.Empty;
             int suffixIdx = 0;
 
-            float compareNum = 1000f;
+            double compareNum = 1000;
 
             if (number >= compareNum)
             {
@@ -206,7 +206,7 @@ namespace ClickerFishing.Systems
             {
                 while (number >= compareNum)
                 {
-                    compareNum *= 1000;
+                    number /= 1000;
                     suffixIdx++;
                 }
             }
