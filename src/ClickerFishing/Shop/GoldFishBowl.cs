@@ -75,8 +75,9 @@ namespace ClickerFishing.Shop
                 tier3sprite.SetActive(true);
                 tier4sprite.SetActive(true);
 
-                // Only the top glow is switched here, so lower glows stay in whatever state an
-                // earlier call left them.
+                tier0Glow.SetActive(false);
+                tier1Glow.SetActive(false);
+                tier2Glow.SetActive(false);
                 tier3Glow.SetActive(true);
             }
             else if (Shop.GoldFishInBowl >= tier2threshold)
@@ -88,6 +89,8 @@ namespace ClickerFishing.Shop
                 tier3sprite.SetActive(true);
                 tier4sprite.SetActive(false);
 
+                tier0Glow.SetActive(false);
+                tier1Glow.SetActive(false);
                 tier2Glow.SetActive(true);
                 tier3Glow.SetActive(false);
             }
@@ -100,6 +103,7 @@ namespace ClickerFishing.Shop
                 tier3sprite.SetActive(false);
                 tier4sprite.SetActive(false);
 
+                tier0Glow.SetActive(false);
                 tier1Glow.SetActive(true);
                 tier2Glow.SetActive(false);
                 tier3Glow.SetActive(false);
