@@ -406,6 +406,9 @@ namespace ClickerFishing.Tests
                 }, (8, ToolBase.Tool.FishHook, 1, ContraptionBase.Direction.Null));
             LakeConfirmationPanel panel = UIManager.Instance.hud.lakeConfirmation;
 
+            host.Run("key LeftArrow"); // a developer's key: a player's build keeps the lake
+            Assert.Equal(1, Grid.currentLake);
+            Assert.Equal(GridManager.SlotType.Land, Slot(7).type);
             host.Run("key Escape");
             host.Run("wait 1.5");
             host.Run("click LakeButton");

@@ -178,7 +178,9 @@ namespace ClickerFishing
 
         private void Update()
         {
+#if UNITY_EDITOR
             DevChangeLake();
+#endif
         }
 
         public GridSlot GoldSlotSetToClear => _currentGoldSlotSetToClear;
@@ -211,8 +213,8 @@ namespace ClickerFishing
         }
 
         /// <summary>
-        /// Runs every frame from Update; the arrow keys rebuild the grid for the previous or next
-        /// lake.
+        /// Runs every frame from Update in the editor only, so a player's build ignores the arrow
+        /// keys; they rebuild the grid for the previous or next lake.
         /// </summary>
         private void DevChangeLake()
         {
@@ -508,12 +510,17 @@ namespace ClickerFishing
                         _currentGoldSlotSetToClear = slotToPurchase;
                         UIManager.Instance.mainPanel.goldenLandButton.Enable(_goldSlotTimer);
                     }
+                    else
+                    {
+                        hasEnoughFish = false;
+                    }
                 }
                 else if (slotToPurchase.SetToClear && !slotToPurchase.ReadyToBreak)
                 {
-                    // hasEnoughFish is cleared on this branch and on the one that breaks a ready
-                    // tile, so neither a gold-fish purchase nor a trip to the bowl or shop raises
-                    // the fish price of the next slot.
+                    // hasEnoughFish is cleared wherever no fish price is paid (on this branch, on
+                    // the one that breaks a ready tile and when the fish fall short), so neither a
+                    // gold-fish purchase nor a trip to the bowl or shop raises the fish price of
+                    // the next slot.
                     hasEnoughFish = false;
                     if (Globals.Instance.GameManager.GoldFish >= slotToPurchase.GoldSlotPrice)
                     {
@@ -571,6 +578,10 @@ namespace ClickerFishing
                     var explosion =
                         Instantiate(landTileExplosion, slotToPurchase.transform.position, Quaternion.identity);
                     Destroy(explosion.gameObject, 2);
+                }
+                else
+                {
+                    hasEnoughFish = false;
                 }
             }
 
@@ -1143,7 +1154,8 @@ namespace ClickerFishing
                     // No cell had Land or GoldenLand on all four sides, so the whole lake is
                     // rebuilt through ResetLake. That calls ChangeLake and re-enters this method,
                     // and this repeats until a layout passes. Edge cells can never pass, because
-                    // sides outside the grid add nothing to the count.
+                    // sides outside the grid add nothing to the count. The stored slot list is
+                    // emptied again, since the ChangeLake that called this adds every slot to it.
                     if (createdNewGrid)
                     {
                         ResetLake();
@@ -1154,6 +1166,7 @@ namespace ClickerFishing
                                 slot.Init();
                             }
                         }
+                        Global.Instance.CurrentGameData.lakeData.gridSlotDatas.Clear();
                     }
                 }
             }
