@@ -232,6 +232,7 @@ namespace ClickerFishing.Tests
             host.Run("click TimeSkipButton");
             string click = host.Run("click TimeSkip2Button");
             Assert.Contains("Notification 1 cancelled", click);
+            Assert.InRange(Data.fish - fish, 14400m, 14400m + 10m); // saved in full while it still scrolls in
             Assert.Equal(15, Game.GoldFish);
             Assert.Contains("input locked", host.Run("look"));
             GameObject effect = UIManager.Instance.hud.timeSkip.timeSkipEffect.gameObject;

@@ -354,11 +354,16 @@ namespace ClickerFishing.Tests
             return texts.StartsWith("texts: ", StringComparison.Ordinal) ? texts.Substring("texts: ".Length) : string.Empty;
         }
 
-        /// <summary>F1: fish loaded from the save are saved again in full, also with no income and no tap since.</summary>
+        /// <summary>F1: fish loaded from the save are saved again in full, also with no income and no tap since, and also while they are still being added.</summary>
         [Fact]
         public void LoadedFishAreSavedAgainInFull()
         {
             GameHost host = TestGame.StartFinished(data => data.fish = 100000);
+            host.Run("quit");
+            Assert.Equal(100000m, decimal.Round(new BinaryFormatterSaveLoad<GameData>().Load("GameData").fish));
+
+            host = GameHost.Start(host.DataPath);
+            host.Run("wait 2.1"); // scene 1 has just loaded
             host.Run("quit");
             Assert.Equal(100000m, decimal.Round(new BinaryFormatterSaveLoad<GameData>().Load("GameData").fish));
         }

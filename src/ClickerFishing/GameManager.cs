@@ -232,10 +232,15 @@ namespace ClickerFishing
 
         /// <summary>
         /// Wipes progress, gold fish and ascension counters. Backing fields are written directly,
-        /// so no HUD update or GoldFishAmountChangedEvent follows.
+        /// so no HUD update or GoldFishAmountChangedEvent follows. As in AscensionReset, pending
+        /// adds and scrolls are stopped first; a stopped scroll no longer clears the time-skip
+        /// flag, so it is cleared here.
         /// </summary>
         public void HardReset()
         {
+            StopAllCoroutines();
+            Shop.Shop.timeSkipActive = false;
+
             fish = 0;
             Systems.Global.Instance.CurrentGameData.fish = 0;
             goldFish = 0;
@@ -472,14 +477,16 @@ namespace ClickerFishing
         }
 
         /// <summary>
-        /// While ascending the amount is dropped, not queued.
+        /// While ascending the amount is dropped, not queued. The save gets the total the add
+        /// reaches (at most decimal.MaxValue) before the gradual add starts, so a save in between
+        /// keeps the whole amount.
         /// </summary>
         public void AddFish(decimal amount)
         {
             if (!Globals.Instance.Ascension.IsAscending)
             {
+                Systems.Global.Instance.CurrentGameData.fish = fish + Math.Min(amount, decimal.MaxValue - Math.Max(fish, 0));
                 StartCoroutine(AddFishToCollected(amount));
-                Systems.Global.Instance.CurrentGameData.fish = fish;
             }
         }
 
@@ -487,8 +494,8 @@ namespace ClickerFishing
         {
             if (!Globals.Instance.Ascension.IsAscending)
             {
+                Systems.Global.Instance.CurrentGameData.fish = fish + Math.Min(amount, decimal.MaxValue - Math.Max(fish, 0));
                 StartCoroutine(ScrollFishGained(amount, numberScrollDuration));
-                Systems.Global.Instance.CurrentGameData.fish = fish;
             }
         }
 
@@ -518,7 +525,7 @@ namespace ClickerFishing
             {
                 distCovered = (Time.time - eventTime);
                 fracDist = distCovered / duration;
-                fish = (decimal) Mathf.Lerp((float)fish, (float)targetAmount, fracDist);
+                fish += (targetAmount - fish) * (decimal) Mathf.Clamp01(fracDist);
                 yield return null;
             }
 
