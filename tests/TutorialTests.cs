@@ -309,8 +309,8 @@ namespace ClickerFishing.Tests
         }
 
         /// <summary>
-        /// RemoveTile and UpgradeHook need a selected tile: leaving the lake view, or picking a
-        /// tile without a tool, goes back to the step that selects one.
+        /// RemoveTile and UpgradeHook need a selected tile: leaving the lake view, tapping empty
+        /// space, or picking a tile without a tool, goes back to the step that selects one.
         /// </summary>
         [Fact]
         public void LosingTheSelectionGoesBackAStep()
@@ -324,6 +324,10 @@ namespace ClickerFishing.Tests
             host.Run("tap slot " + land);
             host.Run("wait 0.5");
             Assert.Equal(Step.RemoveTile, Current);
+            host.Run("tap 540 200"); // empty space
+            Assert.Equal(Step.SelectTile, Current);
+            host.Run("tap slot " + land);
+            host.Run("wait 0.5");
 
             host.Run("click LakeViewButton");
             host.Run("wait 2");

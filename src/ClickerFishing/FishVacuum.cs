@@ -40,6 +40,8 @@ namespace ClickerFishing
         {
             base.Deselected();
             Globals.Instance.Pools.ToolEffectPool.ReturnObjectToPool(Slot.VisualEffect);
+            // Let go of the returned effect, so RotateEffect leaves it alone.
+            Slot.VisualEffect = null;
         }
         public override void UpdateStats()
         {

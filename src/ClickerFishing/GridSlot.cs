@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using ClickerFishing.Data;
 using ClickerFishing.Systems;
 using UnityEngine;
@@ -281,7 +282,7 @@ namespace ClickerFishing {
 
                 // The icon shows once the tool's next cost is within the fish collected. The
                 // shared flag is written only when this slot's icon changes state, not every
-                // frame.
+                // frame; hiding this icon leaves it set while another slot still shows one.
                 if (tool != null && tool.CurrentCost <= Globals.Instance.GameManager.GetFishCollected()) {
                     if (!levelUpIcon.gameObject.activeInHierarchy) {
                         levelUpIcon.gameObject.SetActive(true);
@@ -289,7 +290,7 @@ namespace ClickerFishing {
                     }
                 } else if (levelUpIcon.gameObject.activeInHierarchy) {
                     levelUpIcon.gameObject.SetActive(false);
-                    _gridManager.ToolReadyToUpgrade = false;
+                    _gridManager.ToolReadyToUpgrade = _gridManager.slots.Cast<GridSlot>().Any(slot => slot.levelUpIcon.gameObject.activeInHierarchy);
                 }
             } else {
                 if (levelText.gameObject.activeInHierarchy) {

@@ -39,10 +39,11 @@ namespace ClickerFishing
             foreach (var grid in _gridsInRange)
             {
                 // Only non-null effects on tackle grids go back to the pool, the same grids
-                // Selected fills.
+                // Selected fills; the grid lets go of it, so it is not returned twice.
                 if (grid.tool is FishingTackleBase && grid.VisualEffect != null)
                 {
                     Globals.Instance.Pools.ToolEffectPool.ReturnObjectToPool(grid.VisualEffect);
+                    grid.VisualEffect = null;
                 }
             }
         }

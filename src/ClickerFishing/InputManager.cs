@@ -470,6 +470,9 @@ namespace ClickerFishing
                     {
                         if (UIManager.Instance.TapBlockedByUI(0) == false)
                         {
+                            if (Globals.Instance.GridManager.SelectedSlot != null)
+                                TriggerDeselect();
+
                             UIManager.Instance.contraptionPanel.contraptionUpgradePanel.Close();
                             UIManager.Instance.contraptionPanel.landTileInfoWindow.Close();
                             UIManager.Instance.contraptionPanel.contraptionInfoPanel.Close();
@@ -496,11 +499,11 @@ namespace ClickerFishing
                     slotHit.Drag();
                 }
             }
-            // Lifting the first touch ends the press. The slot reference is dropped after any drag
-            // has finished.
+            // Lifting the first touch, or the system cancelling it, ends the press. The slot
+            // reference is dropped after any drag has finished.
             if(toolHit)
             {
-                if (Input.GetTouch(0).phase == TouchPhase.Ended)
+                if (Input.GetTouch(0).phase == TouchPhase.Ended || Input.GetTouch(0).phase == TouchPhase.Canceled)
                 {
                     toolHit = false;
                     if (draggingSlot)
