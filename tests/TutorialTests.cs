@@ -338,6 +338,14 @@ namespace ClickerFishing.Tests
 
             host.Run("click PurchaseButton");
             host.Run("wait 0.5");
+            // Picking the hook opens its info panel: the finger points at that panel's close button
+            // (the stand-in lays nothing out, so the land window's is moved aside).
+            UIManager.Instance.contraptionPanel.landTileInfoWindow.closeButton.transform.position = new Vector3(3f, 3f, 0f);
+            host.Run("wait 1");
+            host.Run("tap slot 0");
+            host.Run("click InventoryItem_FishHook");
+            Assert.Equal(GameObject.Find("ContraptionInfoPanel/CloseButton").transform.position, Finger.transform.position);
+            host.Run("click ContraptionInfoPanel/CloseButton");
             host.Run("drag InventoryItem_FishHook slot " + land);
             host.Run("wait 1");
             host.Run("click LakeViewButton");
@@ -415,6 +423,31 @@ namespace ClickerFishing.Tests
             host.Run("tap slot " + SlotOf(GridManager.SlotType.Land));
             host.Run("wait 0.5");
             Assert.Equal(Step.RemoveTile, Current);
+
+            // Saved in the time-skip step with both its introductions seen: it is passed.
+            host = TestGame.StartFinished(d =>
+            {
+                d.tutorialState = Step.TimeSkip;
+                d.timeSkipIntroduced = d.sparklingWaterIntroduced = true;
+            });
+            Assert.Equal(Step.DeepWater, Current);
+
+            // The time-skip hint left for later: only the first gold tile cleared shows the
+            // sparkling popup.
+            host = TestGame.StartFinished(d => d.tutorialState = Step.TimeSkip);
+            for (int lake = 1; lake <= 3; lake++)
+            {
+                LakeView(host, true);
+                ClearNext(host);
+                ClearNext(host);
+                Assert.Equal(lake == 2, Popup().Contains(Language.Get("Tutorial_Title_23")));
+                for (int i = 0; i < 20 && ClearNext(host); i++)
+                {
+                }
+                ClosePopups(host);
+                LakeView(host, false);
+                ChangeLake(host);
+            }
         }
     }
 }

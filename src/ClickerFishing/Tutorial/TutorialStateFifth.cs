@@ -57,7 +57,9 @@ namespace ClickerFishing.Tutorial
             UIManager.Instance.contraptionPanel.inventory.items[0].ItemSelectedEvent -= ItemSelected;
             UIManager.Instance.contraptionPanel.contraptionInfoPanel.WindowClosedEvent += WindowClosed;
             tutorialManager.fingerSprite.StopAllCoroutines();
-            tutorialManager.fingerSprite.Show(UIManager.Instance.contraptionPanel.landTileInfoWindow.closeButton.transform.position, UIManager.Instance.contraptionPanel.landTileInfoWindow.closeButton.transform.position, FingerSpriteMover.Movement.None, false);
+            // The info panel is read-only: its one button is the close button.
+            Vector3 closePos = UIManager.Instance.contraptionPanel.contraptionInfoPanel.GetComponentInChildren<UnityEngine.UI.Button>().transform.position;
+            tutorialManager.fingerSprite.Show(closePos, closePos, FingerSpriteMover.Movement.None, false);
         }
 
         /// <summary>
@@ -122,6 +124,7 @@ namespace ClickerFishing.Tutorial
             Globals.Instance.GridManager.ContraptionPlaceInSlotEvent -= HandleContraptionPlaced;
             Globals.Instance.Player.InputManager.TileSelectedEvent -= InputManager_TileSelectedEvent;
             UIManager.Instance.contraptionPanel.landTileInfoWindow.WindowClosedEvent -= WindowClosed;
+            UIManager.Instance.contraptionPanel.contraptionInfoPanel.WindowClosedEvent -= WindowClosed;
             UIManager.Instance.contraptionPanel.inventory.items[0].ItemSelectedEvent -= ItemSelected;
             if (tutorialTextBox != null)
             {

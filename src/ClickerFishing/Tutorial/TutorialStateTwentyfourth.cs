@@ -56,6 +56,8 @@ namespace ClickerFishing.Tutorial
             {
                 deepWaterDone = true;
             }
+
+            CheckObjectives();
         }
 
         private void DeepWaterCreated()
@@ -80,6 +82,7 @@ namespace ClickerFishing.Tutorial
             Systems.Globals.Instance.GridManager.GoldSlotClearedEvent -= GoldSlotCleared;
             UIManager.Instance.hud.timeSkip.PanelOpenedEvent -= PanelOpened;
             Systems.Globals.Instance.GridManager.DeepWaterCreatedEvent -= DeepWaterCreated;
+            Systems.Globals.Instance.GridManager.SlotClearedEvent -= SlotCleared;
             // Both popup handlers are removed because tutorialTextBox holds whichever popup opened
             // last.
             if (tutorialTextBox != null)
@@ -92,9 +95,10 @@ namespace ClickerFishing.Tutorial
 
         private void GoldSlotCleared()
         {
-            // Each gold slot cleared opens a new popup, and tutorialTextBox is replaced with it.
             tutorialTextBox = Instantiate(tutorialManager.textPanel, UIManager.Instance.transform).GetComponent<TutorialPopup>();
             tutorialTextBox.Open(Language.Get("Tutorial_Description_23"), Language.Get("Tutorial_Title_23"));
+            // Unsubscribes so a later gold slot cleared does not open a second popup.
+            Systems.Globals.Instance.GridManager.GoldSlotClearedEvent -= GoldSlotCleared;
             tutorialTextBox.PopupClosedEvent += SparklingPopupClosed;
         }
 

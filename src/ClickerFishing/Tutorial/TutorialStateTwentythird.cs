@@ -43,11 +43,13 @@ namespace ClickerFishing.Tutorial
             tutorialTextBox.Open(Language.Get(messageLocalizationKey), Language.Get(titleLocalizationKey));
             // Marked introduced as soon as the popup opens, without waiting for it to close.
             tutorialManager.SparklingIntroduced = true;
+            Systems.Globals.Instance.GridManager.GoldSlotClearedEvent -= GoldSlotCleared;
         }
 
         protected override void OnDisable()
         {
             Systems.Globals.Instance.GridManager.GoldSlotClearedEvent -= GoldSlotCleared;
+            Systems.Globals.Instance.GridManager.SlotClearedEvent -= SlotCleared;
             base.OnDisable();
         }
 
