@@ -47,8 +47,9 @@ namespace ClickerFishing
 				if (slot.tool is FishVacuum || slot.tool is Humidifier)
 				{
 					// Hands each effect taken in Selected back to the pool so effects are not
-					// leaked between selections.
+					// leaked between selections, and lets go of it.
 					Globals.Instance.Pools.ToolEffectPool.ReturnObjectToPool(slot.VisualEffect);
+					slot.VisualEffect = null;
 				}
 			}
 		}

@@ -126,9 +126,12 @@ namespace ClickerFishing.UI
 
             UIManager.Instance.contraptionPanel.inventory.Open();
 
-            // Closing a contraption returns its slot's visual effect to the pool.
+            // Closing a contraption returns its slot's visual effect to the pool and lets go of it.
             if(this.selectedTool != null && this.selectedTool is ContraptionBase)
+            {
                 Globals.Instance.Pools.ToolEffectPool.ReturnObjectToPool(this.selectedTool.Slot.VisualEffect);
+                this.selectedTool.Slot.VisualEffect = null;
+            }
 
             selectedTool = null;
             gameObject.SetActive(false);
