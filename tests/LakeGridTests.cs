@@ -348,6 +348,9 @@ namespace ClickerFishing.Tests
             Assert.Equal(1, Slot(7).tool.CurrentLevel);
             Assert.Single(Tools.playerTools);
             Assert.Equal(0m, Tools.CombinedFPT);
+
+            host.Run("click InventoryItem_FishVacuum"); // its info fills the boost a level adds
+            Assert.Contains("Level boost: +1\"", host.Run("look"));
         }
 
         /// <summary>

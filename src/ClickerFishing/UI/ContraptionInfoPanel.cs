@@ -116,7 +116,8 @@ namespace ClickerFishing.UI
                         if (contraption.toolType == type)
                         {
                             selectedTool = contraption;
-                            toolDescription.text = Language.Get(selectedTool.descriptionKey);
+                            // The boost a level adds fills the text's {0}, as the tackle's changes do above.
+                            toolDescription.text = string.Format(Language.Get(selectedTool.descriptionKey), contraption.levelBoostChange);
                             costText.text = Language.Get("Grid_Cost");
                             toolDescription.text = toolDescription.text.Replace("<NEWLINE>", "\n");
                             break;
